@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class BoosterBlocked : MonoBehaviour
+{
+	private static BoosterBlocked _instance;
+
+	public Image popupBG;
+	public Text tf_hint;
+
+	public Button buttonClose;
+	public Text tf_title;
+
+	public static BoosterBlocked Instance 
+	{
+		get
+		{
+			return _instance;
+		}
+	}
+
+
+
+	public void Awake()
+	{
+
+		_instance = this;
+
+		buttonClose.onClick.AddListener (Hide);
+
+		GameEvents.OnLocanizationChanged += UpdateLocalization;
+
+		UpdateLocalization ();
+	}
+
+	public void Hide ()
+	{
+		gameObject.SetActive (false);
+
+	}
+
+	public void InitInfo(bool locked, int levelID)
+	{
+		if (locked) 
+		{
+			tf_hint.text = Localization.t ("boosterBlocked_hint_locked", levelID);
+		} else 
+		{
+			tf_hint.text = Localization.t ("boosterBlocked_hint");
+		}
+		base.gameObject.SetActive (true);
+	}
+
+	public void UpdateLocalization()
+	{
+		tf_title.text = Localization.t ("boosterBlocked_title");
+		tf_hint.text = Localization.t ("boosterBlocked_hint");
+	}
+}
