@@ -1,0 +1,108 @@
+/*
+ * A booster kind the player keeps in stock. Each kind has one instance (BoosterSwap.instance ...);
+ * Booster.list holds the kinds a level can unlock, in type order. The stock is kept in the profile
+ * (Main.user.boostersData[type]); price and pack sizes are the ShopGoods item of the booster's id.
+ * A kind unlocks once the level levelNeed is won, where BoosterUnlocked announces it. beforeGame
+ * kinds are taken before a level starts, the others are used during it.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Booster
+{
+	/// <summary>
+	/// Shop goods and request items that are not boosters.
+	/// </summary>
+	public const int ITEM_GIFT_LIFE = 9;
+	public const int ITEM_OPEN_EPISODE = 10;
+
+	public static Booster[] list = new Booster[] {
+		BoosterSwap.instance,
+		BoosterLolipop.instance,
+		BoosterCoconut.instance,
+		BoosterBomb.instance,
+		BoosterCandy.instance,
+		BoosterSweetTeeth.instance,
+		BoosterSpecial.instance
+	};
+
+	public int type;
+	/// <summary>
+	/// The booster's ShopGoods item; goods ids start at 1.
+	/// </summary>
+	public int id;
+	public int levelNeed;
+	public bool beforeGame;
+	/// <summary>
+	/// The booster's buttons on the landscape and portrait game screens, when they exist.
+	/// </summary>
+	public BoosterItem item;
+	public BoosterItem item2;
+
+	protected Booster(int type, int levelNeed, bool beforeGame)
+	{
+		this.type = type;
+		id = type + 1;
+		this.levelNeed = levelNeed;
+		this.beforeGame = beforeGame;
+	}
+
+	public int count
+	{
+		get { return Main.user.boostersData[type]; }
+		set { Main.user.boostersData[type] = value; }
+	}
+
+	public string title
+	{
+		get { return Localization.t(GetType().Name); }
+	}
+
+	public string hintText
+	{
+		get { return Localization.t(GetType().Name + "_hint"); }
+	}
+
+	public void SetIcon(Image icon)
+	{
+		icon.sprite = Resources.Load<Sprite>("Boosters/" + GetType().Name);
+	}
+
+	/// <summary>
+	/// Saves the stock after it changed.
+	/// </summary>
+	public void UpdateCount()
+	{
+		LocalStorage.Save();
+	}
+
+	/// <summary>
+	/// Uses one from the stock.
+	/// </summary>
+	public virtual void activate()
+	{
+		count--;
+		UpdateCount();
+	}
+
+	public static Booster GetBoosterByType(int type)
+	{
+		return list[type];
+	}
+
+	/// <summary>
+	/// The kinds unlocked so far that are taken before a level (beforeGame) or used during it.
+	/// Every kind suits both task types.
+	/// </summary>
+	public static List<Booster> GetUnlockedBoosters(TaskManager.Type taskType, bool beforeGame)
+	{
+		List<Booster> unlocked = new List<Booster>();
+		foreach (Booster booster in list)
+		{
+			if (booster.beforeGame == beforeGame && Main.user.levelsHistory.Count >= booster.levelNeed)
+				unlocked.Add(booster);
+		}
+		return unlocked;
+	}
+}

@@ -1,0 +1,47 @@
+/*
+ * The scene's starting script. Awake loads the player's profile and the localization, so that the
+ * other scene objects find Main.user ready; Start initializes the dialog manager and the
+ * analytics and ad services, then shows the Welcome screen, and the daily bonus once a day.
+ */
+using UnityEngine;
+using System;
+
+public class Main : MonoBehaviour
+{
+	public static AppUser user;
+
+	private static Main _instance;
+
+	public static Main Instance
+	{
+		get { return _instance; }
+	}
+
+	void Awake()
+	{
+		_instance = this;
+		LocalStorage.Load();
+		Localization.Init();
+	}
+
+	void Start()
+	{
+		DialogManager.Initialize();
+		EventAnalysis.Init();
+		EventAnalysis.LoadAd();
+		EventAnalysis.Login();
+		EventAnalysis.TrackOrientation();
+		Welcome.Instance.InitInfo();
+		// The wheel of the daily bonus comes once a day.
+		if (GetUnixTime() - user.lastBonusAddedTime >= 24 * 60 * 60)
+		{
+			user.lastBonusAddedTime = GetUnixTime();
+			DailyBonus.Instance.InitInfo();
+		}
+	}
+
+	public static int GetUnixTime()
+	{
+		return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+	}
+}

@@ -1,0 +1,487 @@
+// Stands in for the Unity engine: the player loop, lifecycle messages, coroutines, Instantiate/Destroy,
+// Resources and the blank scene/prefab rules.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+	/// <summary>Advances the game by fixed frames; the start program and tests drive it.</summary>
+	public static class PlayerLoop
+	{
+		public static float frameTime = 0.02f;
+
+		/// <summary>Exceptions that the engine caught in game code (logged, as Unity does).</summary>
+		public static readonly List<Exception> exceptions = new List<Exception>();
+
+		/// <summary>One frame: Start for new components, Update, Invoke timers, coroutines, end-of-frame destroys.</summary>
+		public static void Step()
+		{
+			Engine.now += frameTime;
+			Time.frameCount++;
+			MonoBehaviour[] bs = Engine.behaviours.ToArray();
+			foreach (MonoBehaviour b in bs)
+				if (!b.dead && b.enabledState && !b.started)
+				{
+					b.started = true;
+					Engine.Lifecycle(b, "Start");
+				}
+			foreach (MonoBehaviour b in bs)
+				if (!b.dead && b.enabledState && b.started) Engine.Lifecycle(b, "Update");
+			foreach (Engine.Timer t in Engine.invokes.ToArray())
+				if (t.at <= Engine.now + Engine.Eps && Engine.invokes.Remove(t) && t.owner)
+					Engine.Call(t.owner, t.method, null, false);
+			foreach (Coroutine c in Engine.coroutines.ToArray())
+			{
+				if (c.done || c.startFrame == Time.frameCount || (c.waitFor != null && !c.waitFor.done) || c.wake > Engine.now + Engine.Eps) continue;
+				Engine.Run(c);
+			}
+			foreach (MonoBehaviour b in bs)
+				if (!b.dead && b.enabledState && b.started) Engine.Lifecycle(b, "LateUpdate");
+			Input.EndFrame();
+			foreach (KeyValuePair<Object, double> d in Engine.pendingDestroy.ToArray())
+				if (d.Value <= Engine.now + Engine.Eps)
+				{
+					Engine.pendingDestroy.Remove(d);
+					Engine.Kill(d.Key);
+				}
+			Engine.behaviours.RemoveAll(b => b.dead);
+			Engine.objects.RemoveAll(g => g.dead);
+			Engine.coroutines.RemoveAll(c => c.done);
+		}
+
+		public static void Run(float seconds)
+		{
+			int n = (int)Math.Round(seconds / frameTime);
+			for (int i = 0; i < n; i++) Step();
+		}
+
+		/// <summary>Destroys every object and clears time, input, screen and the stand-in's other state.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject g in Engine.objects.ToArray())
+				if (g.transform.parent == null) Engine.Kill(g);
+			Engine.objects.Clear();
+			Engine.behaviours.Clear();
+			Engine.coroutines.Clear();
+			Engine.invokes.Clear();
+			Engine.pendingDestroy.Clear();
+			Engine.reported.Clear();
+			exceptions.Clear();
+			Engine.now = 0;
+			Time.frameCount = 0;
+			Input.Clear();
+			Screen.SetResolution(720, 1280, true);
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Resources.cache.Clear();
+			PlayerPrefs.Clear();
+		}
+	}
+
+	public static class Time
+	{
+		public static float time { get { return (float)Engine.now; } }
+		public static float deltaTime { get { return PlayerLoop.frameTime; } }
+		public static int frameCount { get; internal set; }
+	}
+
+	public static class Resources
+	{
+		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+		/// <summary>The shipped file Resources/path.* beside the build, as a TextAsset, or null.</summary>
+		internal static TextAsset File(string path)
+		{
+			string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+			string dir = Path.GetDirectoryName(full), n = Path.GetFileName(full);
+			if (!Directory.Exists(dir)) return null;
+			foreach (string f in Directory.GetFiles(dir))
+				if (string.Equals(Path.GetFileNameWithoutExtension(f), n, StringComparison.OrdinalIgnoreCase))
+					return new TextAsset(System.IO.File.ReadAllBytes(f)) { m_Name = n };
+			return null;
+		}
+
+		static Object Cached(string key, Func<Object> make)
+		{
+			Object o;
+			if (!cache.TryGetValue(key, out o) || ((object)o != null && !o)) cache[key] = o = make();
+			return o;
+		}
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+		/// <summary>A shipped file loads as a TextAsset; a missing prefab is a blank template named after the
+		/// path's last part; other missing art is a blank asset.</summary>
+		public static Object Load(string path, Type type)
+		{
+			string n = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(Object) || type == typeof(TextAsset))
+			{
+				Object text = Cached("text:" + path, () => File(path));
+				if (text != null || type == typeof(TextAsset)) return text;
+			}
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject g = (GameObject)Cached("prefab:" + path, () => new GameObject(n) { blank = true, asset = true });
+				return type == typeof(Object) || type == typeof(GameObject) ? g : g.GetComponent(type);
+			}
+			return Cached(type.FullName + ":" + path, () => Engine.Asset(type, n));
+		}
+	}
+
+	internal static class Engine
+	{
+		internal const double Eps = 1e-5;
+		internal static double now;
+		internal static readonly List<GameObject> objects = new List<GameObject>();
+		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Timer> invokes = new List<Timer>();
+		internal static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
+		internal static readonly HashSet<string> reported = new HashSet<string>();
+		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		internal class Timer
+		{
+			public MonoBehaviour owner;
+			public string method;
+			public double at;
+		}
+
+		internal static void Fail(Exception e)
+		{
+			PlayerLoop.exceptions.Add(e);
+			if (reported.Add(e.GetType() + e.Message + e.StackTrace)) Console.Error.WriteLine("Exception: " + e);
+		}
+
+		internal static List<GameObject> Tree(GameObject g)
+		{
+			List<GameObject> list = new List<GameObject> { g };
+			for (int i = 0; i < list.Count; i++)
+				foreach (Transform c in list[i].transform.children) list.Add(c.go);
+			return list;
+		}
+
+		/// <summary>Brings every behaviour under root in line with its object's activity: Awake on first
+		/// activation, OnEnable/OnDisable on changes; an inactive object's coroutines stop.</summary>
+		internal static void Refresh(GameObject root)
+		{
+			foreach (GameObject g in Tree(root))
+				foreach (Component c in g.comps.ToArray())
+				{
+					Behaviour b = c as Behaviour;
+					if (b == null || b.dead) continue;
+					bool act = g.activeInHierarchy;
+					if (act && !b.awoke)
+					{
+						b.awoke = true;
+						Lifecycle(b, "Awake");
+						act = g.activeInHierarchy && !b.dead;
+					}
+					if (act && b.enabled && !b.enabledState)
+					{
+						b.enabledState = true;
+						Lifecycle(b, "OnEnable");
+					}
+					else if ((!act || !b.enabled) && b.enabledState)
+					{
+						b.enabledState = false;
+						Lifecycle(b, "OnDisable");
+					}
+					if (!g.activeInHierarchy && b is MonoBehaviour) StopCoroutines((MonoBehaviour)b);
+				}
+		}
+
+		internal static void Lifecycle(Behaviour b, string name)
+		{
+			if (!(b is MonoBehaviour)) return;
+			IEnumerator r = Call(b, name, null, false) as IEnumerator;
+			if (r != null) StartCoroutine((MonoBehaviour)b, r);
+		}
+
+		static MethodInfo Method(Type type, string name, bool withArg)
+		{
+			string key = type.AssemblyQualifiedName + "." + name + withArg;
+			MethodInfo found;
+			if (methods.TryGetValue(key, out found)) return found;
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
+				foreach (MethodInfo m in t.GetMethods(Declared))
+					if (m.Name == name && m.GetParameters().Length <= (withArg ? 1 : 0)
+						&& (found == null || m.GetParameters().Length > found.GetParameters().Length))
+						found = m;
+			return methods[key] = found;
+		}
+
+		/// <summary>Calls a method by name (any visibility, inherited too) with no argument or one.</summary>
+		internal static object Call(object target, string name, object arg, bool withArg)
+		{
+			MethodInfo m = Method(target.GetType(), name, withArg);
+			if (m == null) return null;
+			ParameterInfo[] ps = m.GetParameters();
+			object[] args = null;
+			if (ps.Length == 1)
+				args = new object[] { arg == null && ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : arg };
+			try
+			{
+				return m.Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				Fail(e.InnerException);
+				return null;
+			}
+		}
+
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+		{
+			if (routine == null) return null;
+			if (!owner.gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				return null;
+			}
+			Coroutine c = new Coroutine { owner = owner, routine = routine, startFrame = Time.frameCount };
+			c.stack.Push(routine);
+			coroutines.Add(c);
+			Run(c);
+			return c;
+		}
+
+		internal static void Run(Coroutine c)
+		{
+			c.waitFor = null;
+			try
+			{
+				c.Advance();
+			}
+			catch (Exception e)
+			{
+				c.done = true;
+				Fail(e);
+			}
+		}
+
+		internal static void StopCoroutines(MonoBehaviour owner)
+		{
+			foreach (Coroutine c in coroutines)
+				if (c.owner == (object)owner) c.done = true;
+		}
+
+		/// <summary>Destroys at once: OnDisable, then OnDestroy for awoken behaviours; the objects then equal null.</summary>
+		internal static void Kill(Object o)
+		{
+			if (!o || o is Transform) return;
+			GameObject g = o as GameObject;
+			List<Component> comps = new List<Component>();
+			if (g != null)
+				foreach (GameObject x in Tree(g)) comps.AddRange(x.comps);
+			else if (o is Component)
+				comps.Add((Component)o);
+			foreach (Component c in comps)
+			{
+				Behaviour b = c as Behaviour;
+				if (b != null && b.enabledState)
+				{
+					b.enabledState = false;
+					Lifecycle(b, "OnDisable");
+				}
+			}
+			foreach (Component c in comps)
+			{
+				Behaviour b = c as Behaviour;
+				if (b != null && b.awoke && !b.dead) Lifecycle(b, "OnDestroy");
+				c.dead = true;
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null)
+				{
+					StopCoroutines(mb);
+					invokes.RemoveAll(t => t.owner == (object)mb);
+				}
+			}
+			if (g != null)
+			{
+				foreach (GameObject x in Tree(g)) x.dead = true;
+				Transform p = g.transform.parent;
+				if (p != null) p.children.Remove(g.transform);
+				g.transform._parent = null;
+			}
+			else if (o is Component)
+				((Component)o).go.comps.Remove((Component)o);
+			o.dead = true;
+		}
+
+		internal static bool IsEngine(Type t)
+		{
+			return t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+		}
+
+		/// <summary>Fields that a prefab would carry: public or [SerializeField], not delegates or dictionaries.</summary>
+		internal static bool Serialized(FieldInfo f)
+		{
+			Type t = f.FieldType;
+			return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+				&& !typeof(Delegate).IsAssignableFrom(t) && (!t.IsGenericType || t.GetGenericTypeDefinition() == typeof(List<>));
+		}
+
+		static IEnumerable<FieldInfo> Fields(Type type)
+		{
+			for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Declared)) yield return f;
+		}
+
+		static bool Fillable(Type t)
+		{
+			return IsEngine(t) && typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Object)
+				&& t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
+		}
+
+		internal static Object Asset(Type t, string name)
+		{
+			Object a = (Object)Activator.CreateInstance(t, true);
+			a.m_Name = name;
+			return a;
+		}
+
+		/// <summary>Fills a new game component's null serialized engine-type fields as a prefab would.</summary>
+		internal static void Fill(Component c)
+		{
+			if (IsEngine(c.GetType())) return;
+			foreach (FieldInfo f in Fields(c.GetType()))
+			{
+				if (!Serialized(f) || f.GetValue(c) != null) continue;
+				Type ft = f.FieldType;
+				if (ft.IsArray && Fillable(ft.GetElementType()) && ft.GetElementType() != typeof(TextAsset))
+				{
+					Array a = Array.CreateInstance(ft.GetElementType(), 16);
+					for (int i = 0; i < 16; i++) a.SetValue(Blank(c, f, ft.GetElementType(), f.Name + i, true), i);
+					f.SetValue(c, a);
+				}
+				else if (Fillable(ft))
+					f.SetValue(c, Blank(c, f, ft, f.Name, false));
+			}
+		}
+
+		static object Blank(Component owner, FieldInfo f, Type t, string name, bool inArray)
+		{
+			if (t == typeof(TextAsset))
+				return Resources.File(owner.GetType().Name + "/" + f.Name) ?? Resources.File(f.DeclaringType.Name + "/" + f.Name);
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Asset(t, name);
+			if (!inArray && (typeof(Transform).IsAssignableFrom(t) || t == typeof(Animator) || t == typeof(SpriteRenderer)))
+				return owner.go.GetComponent(t) ?? owner.go.AddComponent(t);
+			GameObject child = owner.transform.Find(name).go;
+			if (t == typeof(GameObject)) return child;
+			return child.GetComponent(t) ?? child.AddComponent(t);
+		}
+
+		/// <summary>Copies an object with its hierarchy and components; references inside the copied
+		/// hierarchy point to the copies. Game components get their serialized fields copied.</summary>
+		internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+		{
+			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
+			Component oc = original as Component;
+			GameObject src = oc != null ? oc.go : original as GameObject;
+			if (src == null)
+			{
+				Object a = original.Copy();
+				a.m_Name = original.m_Name + "(Clone)";
+				return a;
+			}
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+			GameObject root = CloneTree(src, map);
+			foreach (KeyValuePair<Object, Object> kv in map)
+				if (kv.Key is Component && !(kv.Key is Transform))
+					foreach (FieldInfo f in Fields(kv.Key.GetType()))
+						if (IsEngine(kv.Key.GetType()) || Serialized(f))
+							f.SetValue(kv.Value, CopyValue(f.GetValue(kv.Key), map));
+			root.m_Name = src.m_Name + "(Clone)";
+			if (parent != null)
+			{
+				root.transform._parent = parent;
+				parent.children.Add(root.transform);
+			}
+			if (position.HasValue) root.transform.position = position.Value;
+			if (rotation.HasValue) root.transform.rotation = rotation.Value;
+			Refresh(root);
+			return oc != null ? map[oc] : root;
+		}
+
+		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+		{
+			GameObject g = new GameObject(src.m_Name) { blank = src.blank, active = src.active };
+			RectTransform st = (RectTransform)src.transform, gt = (RectTransform)g.transform;
+			gt.lp = st.lp;
+			gt.lr = st.lr;
+			gt.ls = st.ls;
+			gt.sizeDelta = st.sizeDelta;
+			map[src] = g;
+			map[st] = gt;
+			foreach (Component c in src.comps)
+			{
+				if (c is Transform) continue;
+				Component n = IsEngine(c.GetType()) ? (Component)c.Copy() : (Component)Activator.CreateInstance(c.GetType(), true);
+				Behaviour b = n as Behaviour;
+				if (b != null)
+				{
+					b.go = null;
+					b.enabled = ((Behaviour)c).enabled;
+					b.awoke = b.enabledState = b.started = false;
+				}
+				g.Attach(n);
+				map[c] = n;
+			}
+			foreach (Transform t in st.children)
+			{
+				GameObject cg = CloneTree(t.go, map);
+				cg.transform._parent = gt;
+				gt.children.Add(cg.transform);
+			}
+			return g;
+		}
+
+		static object CopyValue(object v, Dictionary<Object, Object> map)
+		{
+			Object o = v as Object;
+			Object m;
+			if ((object)o != null) return map.TryGetValue(o, out m) ? m : o;
+			if (v is Events.UnityEventBase) return Activator.CreateInstance(v.GetType());
+			Array a = v as Array;
+			if (a != null)
+			{
+				Array r = (Array)a.Clone();
+				if (!a.GetType().GetElementType().IsValueType)
+					for (int i = 0; i < a.Length; i++) r.SetValue(CopyValue(a.GetValue(i), map), i);
+				return r;
+			}
+			IList l = v as IList;
+			if (l != null && v.GetType().IsGenericType)
+			{
+				IList r = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object x in l) r.Add(CopyValue(x, map));
+				return r;
+			}
+			return v;
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		internal TextAsset(byte[] data) { this.data = data; }
+		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
+		public byte[] bytes { get { return data; } }
+
+		public string text
+		{
+			get
+			{
+				string s = Encoding.UTF8.GetString(data);
+				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+			}
+		}
+	}
+}
