@@ -7,6 +7,14 @@ public static class Program
 {
 	public static void Main()
 	{
+		try
+		{
+			GameServerStandIn.Start();
+		}
+		catch (System.Net.HttpListenerException e)
+		{
+			Console.Error.WriteLine("game server stand-in not started: " + e.Message);
+		}
 		Runner runner = new Runner(Console.Out);
 		runner.Start();
 		Console.Write(Runner.Screen());
@@ -14,5 +22,6 @@ public static class Program
 		while ((line = Console.ReadLine()) != null && runner.Execute(line))
 		{
 		}
+		GameServerStandIn.Stop();
 	}
 }

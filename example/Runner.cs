@@ -28,6 +28,9 @@ public class Runner
 	public void Start()
 	{
 		Create<Main>("Main");
+		// Scene objects that the bank's and the offer's prefabs point at.
+		((GameObject)Resources.Load("Dialogs/Bank")).GetComponent<Bank>().coinsBought = Create<CoinsBought>("CoinsBought");
+		((GameObject)Resources.Load("Dialogs/OfferPopup")).GetComponent<OfferPopup>().LobbyButton = Create<RectTransform>("LobbyButton");
 		Create<Transform>("DialogShadow");
 		DialogManager dialogManager = Create<DialogManager>("DialogManager");
 		dialogManager.list = new Dialog[0];
@@ -138,8 +141,8 @@ public class Runner
 	/// </summary>
 	public static void Click(GameObject target)
 	{
-		Button button = target.GetComponent<Button>();
-		Toggle toggle = target.GetComponent<Toggle>();
+		Button button = target.GetComponentInSelf<Button>();
+		Toggle toggle = target.GetComponentInSelf<Toggle>();
 		if (button != null)
 		{
 			if (button.interactable)

@@ -14,6 +14,7 @@ public class Dialog : MonoBehaviour
 	public bool animatedShow = true;
 	public bool destroyable;
 	public Button buttonClose;
+	public Animator animator;
 
 	/// <summary>
 	/// Creates the dialog from its prefab. Its Awake sets the subclass's instance; it starts
@@ -76,7 +77,7 @@ public class Dialog : MonoBehaviour
 	{
 		Initialize();
 		if (animatedShow)
-			GetComponent<Animator>().Play("show");
+			animator.Play("show");
 	}
 
 	public virtual void OnHide()

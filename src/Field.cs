@@ -64,6 +64,7 @@ public class Field : MonoBehaviour
 
 	void Awake()
 	{
+		// The four containers are children of the board, as in its prefab; they move into container.
 		container = new GameObject("container").AddComponent<FieldObject>();
 		container.transform.SetParent(transform, false);
 		foreach (GameObject child in new GameObject[] { cellsContainer, ballsContainer, blockersContainer, animationsContainer })

@@ -31,6 +31,15 @@ public class Main : MonoBehaviour
 		EventAnalysis.LoadAd();
 		EventAnalysis.Login();
 		EventAnalysis.TrackOrientation();
+		// MediaBrix confirms a reward by its own event; it runs the video's pending callback once.
+		MainScene.onAdRewardConfirmation += delegate
+		{
+			if (EventAnalysis.MB_Callback != null)
+			{
+				EventAnalysis.MB_Callback();
+				EventAnalysis.MB_Callback = null;
+			}
+		};
 		Welcome.Instance.InitInfo();
 		// The wheel of the daily bonus comes once a day.
 		if (GetUnixTime() - user.lastBonusAddedTime >= 24 * 60 * 60)

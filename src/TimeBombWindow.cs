@@ -1,8 +1,8 @@
 /*
  * Opens when a time bomb's count runs out: for price coins the bombs get five more moves
- * (GameEvents.AddTimeBombMovies) and the level goes on; closing the window loses the level. The
- * level's end check waits while it is open. InitInfo's flags name why the level is about to be
- * lost: moves or time ended, or else the bomb went off.
+ * (GameEvents.AddTimeBombMovies) and the level goes on; closing the window loses the level. While
+ * it is open the board takes no input and the level's end check waits. InitInfo's flags name why
+ * the level is about to be lost: moves or time ended, or else the bomb went off.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -52,6 +52,7 @@ public class TimeBombWindow : Dialog
 		tf_price.text = price.ToString();
 		bought = false;
 		TaskManager.currentTask.paused = true;
+		Globals.inputBlocked = true;
 		EventAnalysis.flurryController.Events(EventAnalysis._PreLoose, "level", Level.current.id.ToString(), "type", reason);
 		DialogManager.ShowDialog(this);
 	}
@@ -74,6 +75,7 @@ public class TimeBombWindow : Dialog
 	public override void OnHide()
 	{
 		TaskManager.currentTask.paused = false;
+		Globals.inputBlocked = false;
 		if (bought)
 		{
 			TaskManager.currentTask.Check();

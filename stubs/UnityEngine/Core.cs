@@ -40,13 +40,9 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ? Same(this, (Object)o) : o == null && dead; }
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-		public int GetInstanceID() { return id; }
 
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, position, rotation); }
-		public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent, null, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, null, null); }
+		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 
 		public static void Destroy(Object obj, float t = 0f)
 		{
@@ -55,15 +51,6 @@ namespace UnityEngine
 
 		public static void DestroyImmediate(Object obj) { Engine.Kill(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (GameObject g in Engine.objects)
-				if (g.activeInHierarchy)
-					foreach (Component c in g.comps)
-						if (c is T) return (T)(object)c;
-			return null;
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -134,12 +121,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default(T);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> list = new List<T>();
@@ -185,8 +166,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, null); }
@@ -201,9 +180,6 @@ namespace UnityEngine
 		internal Vector3 ls = Vector3.one;
 
 		public Transform parent { get { return _parent; } set { SetParent(value); } }
-		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform p, bool worldPositionStays = true)
@@ -241,9 +217,6 @@ namespace UnityEngine
 			get { return _parent == null ? lr : _parent.rotation * lr; }
 			set { lr = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
-
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
 		public void Rotate(float xAngle, float yAngle, float zAngle) { lr = lr * Quaternion.Euler(xAngle, yAngle, zAngle); }
 
@@ -311,34 +284,11 @@ namespace UnityEngine
 				if (go != null) Engine.Refresh(go);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return enabledState; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.done = true;
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.coroutines)
-				if (c.owner == this && c.routine == routine) c.done = true;
-		}
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
-		public void Invoke(string methodName, float time)
-		{
-			Engine.invokes.Add(new Engine.Timer { owner = this, method = methodName, at = Engine.now + time });
-		}
-
-		public void CancelInvoke() { Engine.invokes.RemoveAll(t => t.owner == this); }
-		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(t => t.owner == this && t.method == methodName); }
 	}
 
 	public enum SendMessageOptions
@@ -367,7 +317,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal double wake;

@@ -17,7 +17,7 @@ namespace UnityEngine
 		/// <summary>Exceptions that the engine caught in game code (logged, as Unity does).</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
 
-		/// <summary>One frame: Start for new components, Update, Invoke timers, coroutines, end-of-frame destroys.</summary>
+		/// <summary>One frame: Start for new components, Update, coroutines, end-of-frame destroys.</summary>
 		public static void Step()
 		{
 			Engine.now += frameTime;
@@ -31,23 +31,16 @@ namespace UnityEngine
 				}
 			foreach (MonoBehaviour b in bs)
 				if (!b.dead && b.enabledState && b.started) Engine.Lifecycle(b, "Update");
-			foreach (Engine.Timer t in Engine.invokes.ToArray())
-				if (t.at <= Engine.now + Engine.Eps && Engine.invokes.Remove(t) && t.owner)
-					Engine.Call(t.owner, t.method, null, false);
 			foreach (Coroutine c in Engine.coroutines.ToArray())
 			{
 				if (c.done || c.startFrame == Time.frameCount || (c.waitFor != null && !c.waitFor.done) || c.wake > Engine.now + Engine.Eps) continue;
 				Engine.Run(c);
 			}
-			foreach (MonoBehaviour b in bs)
-				if (!b.dead && b.enabledState && b.started) Engine.Lifecycle(b, "LateUpdate");
 			Input.EndFrame();
-			foreach (KeyValuePair<Object, double> d in Engine.pendingDestroy.ToArray())
-				if (d.Value <= Engine.now + Engine.Eps)
-				{
-					Engine.pendingDestroy.Remove(d);
-					Engine.Kill(d.Key);
-				}
+			Predicate<KeyValuePair<Object, double>> due = d => d.Value <= Engine.now + Engine.Eps;
+			List<KeyValuePair<Object, double>> destroys = Engine.pendingDestroy.FindAll(due);
+			Engine.pendingDestroy.RemoveAll(due);
+			foreach (KeyValuePair<Object, double> d in destroys) Engine.Kill(d.Key);
 			Engine.behaviours.RemoveAll(b => b.dead);
 			Engine.objects.RemoveAll(g => g.dead);
 			Engine.coroutines.RemoveAll(c => c.done);
@@ -67,7 +60,6 @@ namespace UnityEngine
 			Engine.objects.Clear();
 			Engine.behaviours.Clear();
 			Engine.coroutines.Clear();
-			Engine.invokes.Clear();
 			Engine.pendingDestroy.Clear();
 			Engine.reported.Clear();
 			exceptions.Clear();
@@ -140,18 +132,10 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Timer> invokes = new List<Timer>();
 		internal static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
 		internal static readonly HashSet<string> reported = new HashSet<string>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-		internal class Timer
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public double at;
-		}
 
 		internal static void Fail(Exception e)
 		{
@@ -242,10 +226,10 @@ namespace UnityEngine
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, startFrame = Time.frameCount };
+			Coroutine c = new Coroutine { owner = owner, startFrame = Time.frameCount };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Run(c);
@@ -297,11 +281,7 @@ namespace UnityEngine
 				if (b != null && b.awoke && !b.dead) Lifecycle(b, "OnDestroy");
 				c.dead = true;
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null)
-				{
-					StopCoroutines(mb);
-					invokes.RemoveAll(t => t.owner == (object)mb);
-				}
+				if (mb != null) StopCoroutines(mb);
 			}
 			if (g != null)
 			{
@@ -380,7 +360,7 @@ namespace UnityEngine
 
 		/// <summary>Copies an object with its hierarchy and components; references inside the copied
 		/// hierarchy point to the copies. Game components get their serialized fields copied.</summary>
-		internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			Component oc = original as Component;
@@ -399,11 +379,6 @@ namespace UnityEngine
 						if (IsEngine(kv.Key.GetType()) || Serialized(f))
 							f.SetValue(kv.Value, CopyValue(f.GetValue(kv.Key), map));
 			root.m_Name = src.m_Name + "(Clone)";
-			if (parent != null)
-			{
-				root.transform._parent = parent;
-				parent.children.Add(root.transform);
-			}
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
 			Refresh(root);
@@ -472,8 +447,6 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 		internal TextAsset(byte[] data) { this.data = data; }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
-		public byte[] bytes { get { return data; } }
 
 		public string text
 		{
@@ -483,5 +456,7 @@ namespace UnityEngine
 				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 			}
 		}
+
+		public override string ToString() { return text; }
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		static bool On { get { return Environment.GetEnvironmentVariable("UNITY_LOG") == "1"; } }
 		public static void Log(object message) { if (On) Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { if (On) Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { if (On) Console.Error.WriteLine("Error: " + message); }
 	}
 
@@ -112,8 +111,7 @@ namespace UnityEngine
 				data = new Dictionary<string, object>();
 				if (File.Exists(FilePath))
 					foreach (JProperty p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
-						data[p.Name] = p.Value.Type == JTokenType.Integer ? (object)(int)p.Value
-							: p.Value.Type == JTokenType.Float ? (object)(float)p.Value : (string)p.Value;
+						data[p.Name] = p.Value.Type == JTokenType.Integer ? (object)(int)p.Value : (string)p.Value;
 				return data;
 			}
 		}
@@ -131,10 +129,8 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
 
@@ -144,13 +140,7 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteAll()
-		{
-			Data.Clear();
-			Save();
-		}
-
-		public static void Save()
+		static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data, Formatting.Indented));
