@@ -41,12 +41,22 @@ public class Main : MonoBehaviour
 			}
 		};
 		Welcome.Instance.InitInfo();
-		// The wheel of the daily bonus comes once a day.
-		if (GetUnixTime() - user.lastBonusAddedTime >= 24 * 60 * 60)
+		OfferPopup.Instance.InitButton();
+		GameEvents.OnDailyBonusClaimed += delegate
 		{
 			user.lastBonusAddedTime = GetUnixTime();
+			LocalStorage.Save();
+		};
+		ShowDailyBonus();
+	}
+
+	/// <summary>
+	/// The wheel of the daily bonus comes once a day: a day after the last prize was claimed.
+	/// </summary>
+	public static void ShowDailyBonus()
+	{
+		if (GetUnixTime() - user.lastBonusAddedTime >= 24 * 60 * 60)
 			DailyBonus.Instance.InitInfo();
-		}
 	}
 
 	public static int GetUnixTime()

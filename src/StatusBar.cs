@@ -112,6 +112,7 @@ public class StatusBar : MonoBehaviour
 		buttonShop.onClick.AddListener (ShowShop);
 		buttonHelp.onClick.AddListener (ShowHelp);
 		buttonFacebook.onClick.AddListener (ShowFacebook);
+		buttonDaiilyBonusIdle.onClick.AddListener (Main.ShowDailyBonus);
 
 		// The integer overload gives 10 to 29 seconds until the next shop highlight.
 		timeShow = UnityEngine.Random.Range (10, 30);

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: the UI event system. The start program selects what it clicks.
+// Stands in for the Unity engine: the UI event system (headless: no pointer over the UI, nothing selected).
 namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour { }
@@ -17,10 +17,10 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+		/// <summary>Nothing is selected: the start program clicks UI through the components themselves.</summary>
+		public GameObject currentSelectedGameObject { get { return null; } }
 
-		/// <summary>The pointer is over the UI while a selected object is active.</summary>
-		public bool IsPointerOverGameObject() { return currentSelectedGameObject != null && currentSelectedGameObject.activeInHierarchy; }
+		/// <summary>The pointer (set only for the board) is never over the UI.</summary>
+		public bool IsPointerOverGameObject() { return false; }
 	}
 }

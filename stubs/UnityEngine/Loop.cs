@@ -75,7 +75,6 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time { get { return (float)Engine.now; } }
 		public static float deltaTime { get { return PlayerLoop.frameTime; } }
 		public static int frameCount { get; internal set; }
 	}

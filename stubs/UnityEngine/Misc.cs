@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: input, screen, device, logging, PlayerPrefs, camera, 2D physics,
 // animation and rendering components (rendering is accepted and dropped).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -17,7 +18,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
 		LeftShift,
 		LeftControl,
 		LeftAlt,
@@ -215,10 +215,38 @@ namespace UnityEngine
 	{
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1;
-		public void SetTrigger(string name) { }
+		public void SetTrigger(string name) { Play(name); }
 		public void SetInteger(string name, int value) { }
 		public void SetBool(string name, bool value) { }
-		public void Play(string stateName) { }
+
+		/// <summary>
+		/// Nothing is drawn, but the missing clips' animation events still fire: the shipped
+		/// Resources/AnimationEvents.txt holds "state=Method" lines, and a state that plays sends its
+		/// Method to the object when its clip (of no length) ends, on the next frame.
+		/// </summary>
+		public void Play(string stateName)
+		{
+			if (events == null)
+			{
+				events = new Dictionary<string, string>();
+				TextAsset table = Resources.File("AnimationEvents");
+				foreach (string line in table == null ? new string[0] : table.text.Split('\n'))
+					if (line.Contains("="))
+						events[line.Split('=')[0].Trim()] = line.Split('=')[1].Trim();
+			}
+			string method;
+			MonoBehaviour owner = gameObject.GetComponentInSelf<MonoBehaviour>();
+			if (events.TryGetValue(stateName, out method) && owner != null)
+				Engine.StartCoroutine(owner, End(method));
+		}
+
+		static Dictionary<string, string> events;
+
+		IEnumerator End(string method)
+		{
+			yield return null;
+			gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 	}
 
