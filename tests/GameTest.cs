@@ -33,6 +33,16 @@ public abstract class GameTest : IDisposable
 	private static List<Action> restore;
 
 	/// <summary>
+	/// The tests' game server stand-in listens on a port of its own, and the game calls it there.
+	/// </summary>
+	[ModuleInitializer]
+	internal static void Settings()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", "18089");
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:18089/");
+	}
+
+	/// <summary>
 	/// The game's and the stand-ins' static state as a new process has it: the first test records
 	/// each static field as its initializer left it (with the contents of its lists, dictionaries,
 	/// arrays and plain objects), and every later test puts that back.
