@@ -3,7 +3,8 @@
  * and moves, with the best score in the HighScores panel beside it. Play, with a life left, hides
  * the dialog and the map and starts the level: the goal, a new field filled from
  * Generator.GenerateField(Level.current.key) by Filler.FillField, and the FieldAnalyzer that
- * watches it. Without lives GetMoreLives opens instead.
+ * watches it. Without lives GetMoreLives opens instead. Its booster menu holds a BoosterItem for
+ * each kind taken before a level.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,6 +34,13 @@ public class LevelStart : Dialog
 		buttonClose = transform.FindChild("buttonClose").GetComponent<Button>();
 		buttonPlay.onClick.AddListener(Play);
 		base.Awake();
+		// The booster menu: a button for each kind taken before a level.
+		foreach (Booster booster in Booster.list)
+			if (booster.beforeGame)
+			{
+				booster.item = transform.FindChild("booster" + booster.type).GetComponent<BoosterItem>();
+				booster.item.booster = booster;
+			}
 
 		GameEvents.OnLocanizationChanged += UpdateLocalization;
 		UpdateLocalization();
@@ -49,6 +57,9 @@ public class LevelStart : Dialog
 		tf_title.text = Localization.t("level_start_title", level);
 		tf_task.text = Localization.t(Level.current.taskType == TaskManager.Type.SCORES ? "task_scores" : "task_collect_items", Level.current.target);
 		tf_moves.text = Localization.t("moves", Level.current.moves);
+		foreach (Booster booster in Booster.list)
+			if (booster.item != null)
+				booster.item.UpdateCount();
 		DialogManager.ShowDialog(this);
 		HighScores.Instance.InitInfo();
 	}

@@ -1,7 +1,8 @@
 /*
  * The scene's starting script. Awake loads the player's profile and the localization, so that the
  * other scene objects find Main.user ready; Start initializes the dialog manager and the
- * analytics and ad services, then shows the Welcome screen, and the daily bonus once a day.
+ * analytics and ad services, then shows the Welcome screen, and the daily bonus once a day; each
+ * frame it tells the screens when the screen's size has changed.
  */
 using UnityEngine;
 using System;
@@ -17,9 +18,14 @@ public class Main : MonoBehaviour
 		get { return _instance; }
 	}
 
+	private int screenWidth;
+	private int screenHeight;
+
 	void Awake()
 	{
 		_instance = this;
+		screenWidth = Screen.width;
+		screenHeight = Screen.height;
 		LocalStorage.Load();
 		Localization.Init();
 	}
@@ -48,6 +54,19 @@ public class Main : MonoBehaviour
 			LocalStorage.Save();
 		};
 		ShowDailyBonus();
+	}
+
+	/// <summary>
+	/// Turning the device changes the screen's size; the screens then lay themselves out again.
+	/// </summary>
+	void Update()
+	{
+		if (Screen.width != screenWidth || Screen.height != screenHeight)
+		{
+			screenWidth = Screen.width;
+			screenHeight = Screen.height;
+			GameEvents.OnScreenSizeChanged();
+		}
 	}
 
 	/// <summary>

@@ -8,7 +8,10 @@ using System;
 
 public class ServerAPI
 {
-	static string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8089/";
+	static string url
+	{
+		get { return Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8089/"; }
+	}
 
 	/// <summary>
 	/// Reads the server's coins; a player the server does not know yet starts with the device's.

@@ -109,6 +109,7 @@ public class StatusBar : MonoBehaviour
 		buttonAddCoins.onClick.AddListener (ShowBank);
 		coinsBlock.onClick.AddListener (ShowBank);
 		messagesBlock.onClick.AddListener (ShowMessages);
+		buttonMessages.onClick.AddListener (ShowMessages);
 		buttonShop.onClick.AddListener (ShowShop);
 		buttonHelp.onClick.AddListener (ShowHelp);
 		buttonFacebook.onClick.AddListener (ShowFacebook);

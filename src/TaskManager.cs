@@ -2,10 +2,11 @@
  * The goal and the moves of the level being played. Create makes currentTask for Level.current:
  * a TaskManager reaches target scores, a TaskCollectItems brings ingredients down. Each finished
  * user move uses a move and checks the level: with the goal met, every move left becomes an
- * end-game candy, one per settled board, and then the level is won; with no move left it is lost.
+ * end-game candy and then the level is won; with no move left it is lost.
  * paused holds the check while the time bomb window is open.
  */
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class TaskManager
@@ -85,7 +86,7 @@ public class TaskManager
 	}
 
 	/// <summary>
-	/// A candy's blow ends in a move end of its own, which sends the next one.
+	/// The blows of a wave of candies end in a move end of their own.
 	/// </summary>
 	void OnMoveEnd()
 	{
@@ -95,17 +96,21 @@ public class TaskManager
 		}
 	}
 
+	/// <summary>
+	/// Sends one candy a move left, each at another piece, all at once; they turn their pieces into
+	/// striped ones that blow together.
+	/// </summary>
 	void NextCandy()
 	{
-		List<FieldObject> balls = BallFish.getBlowableBalls(-1, false);
-		if (moves > 0 && balls.Count > 0)
-		{
-			moves--;
-			CandyAnimation.Create(((Ball)balls[0]).colorId, Cell.GetCell(balls[0].position), Random.Range(1, 3), Ball.Type.STRIPPED, true);
-		}
-		else
+		List<FieldObject> balls = BallFish.getBlowableBalls(-1, false).Distinct().ToList();
+		if (moves <= 0 || balls.Count == 0)
 		{
 			Win();
+			return;
+		}
+		for (int i = 0; i < balls.Count && moves > 0; i++, moves--)
+		{
+			CandyAnimation.Create(((Ball)balls[i]).colorId, Cell.GetCell(balls[i].position), Random.Range(1, 3), Ball.Type.STRIPPED, true);
 		}
 	}
 

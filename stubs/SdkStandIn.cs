@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class SdkStandIn : MonoBehaviour
 {
-	public static HashSet<string> NoFill = new HashSet<string>((Environment.GetEnvironmentVariable("ADS_NO_FILL") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+	public static List<string> NoFill = new List<string>((Environment.GetEnvironmentVariable("ADS_NO_FILL") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
 
 	static SdkStandIn runner;
 	List<Action> queue = new List<Action>();
