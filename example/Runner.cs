@@ -245,6 +245,8 @@ public class Runner
 		{
 			if (ball is BlockerMove)
 				piece = "m" + ball.colorId;
+			else if (ball is BallTimeBomb)
+				piece = "t" + ball.colorId;
 			else
 				piece = PieceLetter(ball) + (ball is BallIngradient ? 0 : ball.colorId);
 		}
@@ -265,7 +267,6 @@ public class Runner
 		case Ball.Type.BOMB: return "b";
 		case Ball.Type.COCONUT: return "c";
 		case Ball.Type.FISH: return "f";
-		case Ball.Type.TIMEBOMB: return "t";
 		default: return "s";
 		}
 	}

@@ -1,7 +1,7 @@
 /*
  * Asks a logged-in player whether to log out of Facebook. Logging out ends the Facebook session,
- * forgets the friends and the server login, saves, and raises OnChangeUser so friend lists reload
- * on the next login.
+ * forgets the friends, their messages and the server login, saves, and raises OnChangeUser so
+ * friend lists reload on the next login.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,6 +43,8 @@ public class FacebookLogout : Dialog
 		SoundCollection.PlaySound("sound_click_button");
 		FB.Logout();
 		FacebookInterface.Instance.friends.Clear();
+		ServerData.messages.Clear();
+		Main.user.messages = 0;
 		Main.user.isLoggedOn = false;
 		Main.user.lastLoginId = string.Empty;
 		LocalStorage.Save();

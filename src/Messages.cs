@@ -126,8 +126,11 @@ public class Messages : Dialog
 			}
 			else if (Main.user.unlockedEpisodes.Count < Map.Instance.episodes.Count)
 			{
-				// The lock after the last opened episode is the one the friend helps with.
-				Map.Instance.episodes[Main.user.unlockedEpisodes.Count].sids.Add(message.sid);
+				// The lock after the last opened episode is the one the friend helps with; a friend
+				// counts once.
+				List<string> sids = Map.Instance.episodes[Main.user.unlockedEpisodes.Count].sids;
+				if (!sids.Contains(message.sid))
+					sids.Add(message.sid);
 			}
 			EventAnalysis.flurryController.Events(life ? EventAnalysis._Ask_life_reсeived : EventAnalysis._Ask_unlock_reсeived, "level", level);
 		}

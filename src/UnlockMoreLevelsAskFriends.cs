@@ -113,6 +113,7 @@ public class UnlockMoreLevelsAskFriends : Dialog
 		Main.user.unlockedEpisodes.Add(currentEpisode + 2);
 		// Clearing the start time makes the next InitInfo begin a fresh 24-hour wait.
 		Main.user.UnlockLocationTime = 0;
+		SimpleTimer.RemoveTimer(unlockMoreLevelsTimer);
 		buttonBuyIdle.interactable = true;
 		LocalStorage.Save();
 		Map.Instance.BlowCoins();
@@ -184,6 +185,7 @@ public class UnlockMoreLevelsAskFriends : Dialog
 
 		Main.user.unlockedEpisodes.Add(currentEpisode + 2);
 		Main.user.UnlockLocationTime = 0;
+		SimpleTimer.RemoveTimer(unlockMoreLevelsTimer);
 		buttonBuyIdle.interactable = true;
 		LocalStorage.Save();
 		Map.Instance.BlowCoins();

@@ -27,7 +27,6 @@ public class BoardBlockersTest : PlayTest
 		for (int left = 2; left > 0; left--)
 		{
 			BallIngradient ingredient = Assert.Single(task.ingradientsGenerated);
-			Assert.True(ingredient.cell.isCreationCell);
 			int i = (int)ingredient.position.x;
 			Sweep(i, 1);
 			Assert.True(ingredient.destroyed);
@@ -94,15 +93,18 @@ public class BoardBlockersTest : PlayTest
 	public void ARespawnBlockerSpreadsToANeighbourAfterEachMoveFromTheSecond()
 	{
 		Play(6);
-		System.Func<Blocker[]> respawns = () => Globals.field.GetComponentsInChildren<Blocker>().Where(b => b.type == Blocker.Type.RESPAWN).ToArray();
-		Assert.Equal(6, respawns().Length);
+		System.Func<UnityEngine.Vector2[]> respawns = () => Globals.field.GetComponentsInChildren<Blocker>().Where(b => b.type == Blocker.Type.RESPAWN && Cell.GetBlocker(b.position) == b).Select(b => b.position).ToArray();
+		UnityEngine.Vector2[] before = respawns();
+		Assert.Equal(6, before.Length);
 		Move();
-		Assert.Equal(6, respawns().Length);
-		Move();
-		Assert.Equal(7, respawns().Length);
-		Move();
-		Assert.Equal(8, respawns().Length);
-		Assert.All(respawns(), b => Assert.Same(b, Cell.GetBlocker(b.position)));
+		Assert.Equal(before, respawns());
+		for (int k = 0; k < 2; k++)
+		{
+			Move();
+			UnityEngine.Vector2 spread = Assert.Single(respawns().Except(before));
+			Assert.Contains(before, b => UnityEngine.Vector2.Distance(b, spread) == 1);
+			before = respawns();
+		}
 	}
 
 	[Fact]

@@ -42,7 +42,7 @@ public class BoardEffectsTest : PlayTest
 	}
 
 	[Fact]
-	public void AStripedPieceSweepsItsWholeLineUpToAndIncludingLicorice()
+	public void AStripedPieceSweepsFromItselfDownThenUpAndLicoriceEndsEachSide()
 	{
 		Play(1);
 		Do("tap 4 4 ctrl alt");
@@ -52,7 +52,10 @@ public class BoardEffectsTest : PlayTest
 		System.Func<int, int, int> along = (i, j) => horizontal ? (j == 4 ? i : -1) : (i == 4 ? j : -1);
 		before[horizontal ? 2 * 9 + 4 : 4 * 9 + 2].type = Ball.Type.LICORICE;
 		before[horizontal ? 7 * 9 + 4 : 4 * 9 + 7].type = Ball.Type.LICORICE;
+		List<int> order = new List<int>();
+		GameEvents.OnBallBlowed += ball => order.Add(along((int)ball.position.x, (int)ball.position.y));
 		striped.Blow();
+		Assert.Equal(new[] { 4, 3, 2, 5, 6, 7 }, order.Distinct());
 		Assert.Equal(Shape((i, j) => along(i, j) >= 2 && along(i, j) <= 7), Cleared(before));
 	}
 
@@ -63,12 +66,12 @@ public class BoardEffectsTest : PlayTest
 		Do("tap 4 4 ctrl");
 		Ball wrapped = At(4, 4);
 		Ball[] before = Board();
-		List<KeyValuePair<int, Vector2>> blasts = new List<KeyValuePair<int, Vector2>>();
-		GameEvents.OnBallBlowed += ball => { if (ball.blower == Ball.Type.WRAPPED) blasts.Add(new KeyValuePair<int, Vector2>(Time.frameCount, ball.position)); };
+		List<int> blasts = new List<int>();
+		GameEvents.OnBallBlowed += ball => { if (ball.blower == Ball.Type.WRAPPED) blasts.Add(Time.frameCount); };
 		wrapped.Blow();
 		Assert.Equal(Shape((i, j) => Mathf.Abs(i - 4) <= 1 && Mathf.Abs(j - 4) <= 1 && (i != 4 || j != 4)), Cleared(before));
 		Until(() => Gone(wrapped));
-		Assert.Equal(new[] { 8, 8 }, blasts.GroupBy(b => b.Key).Take(2).Select(g => g.Count()));
+		Assert.Equal(new[] { 8, 8 }, blasts.GroupBy(frame => frame).Take(2).Select(g => g.Count()));
 	}
 
 	[Fact]
@@ -171,6 +174,20 @@ public class BoardEffectsTest : PlayTest
 		Assert.All(hit, ball => Assert.True(Gone(ball) && onGlass.Contains(ball.position)));
 		Do("wait 1");
 		Assert.Equal(3, hit.Count);
+	}
+
+	[Fact]
+	public void AFishWithAStripedPartnerFiresItAndItsCandiesStripeThreePiecesThatGoOff()
+	{
+		Play(1);
+		Do("tap 5 4 ctrl alt");
+		Ball partner = At(5, 4);
+		Pair(4, 4, "ctrl shift", "");
+		Until(() => Gone(partner));
+		System.Func<Ball[]> armed = () => Balls().Where(b => b.type == Ball.Type.STRIPPED && b.activated).ToArray();
+		Until(() => armed().Length == 3);
+		Ball[] three = armed();
+		Until(() => three.All(Gone));
 	}
 
 	[Fact]

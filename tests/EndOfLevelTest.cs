@@ -52,8 +52,10 @@ public class EndOfLevelTest : GameTest
 	[Fact]
 	public void BoosterBlockedShowsTheLockedOrThePlainHint()
 	{
-		BoosterBlocked.Instance.InitInfo(true, 5);
-		Assert.Contains("BoosterBlocked/tf_hint = \"This booster unlocks at level 5.\"", Do("screen"));
+		Do("click DailyBonus/buttonClose");
+		Do("click Welcome/btnPlayVerical");
+		string screen = Do("click LevelStart/booster" + BoosterBomb.instance.type);
+		Assert.Contains("BoosterBlocked/tf_hint = \"This booster unlocks at level 5.\"", screen);
 		Assert.DoesNotContain("BoosterBlocked/", Do("click BoosterBlocked/buttonClose"));
 		BoosterBlocked.Instance.InitInfo(false, 0);
 		Assert.Contains("BoosterBlocked/tf_hint = \"Boosters help you beat hard levels.\"", Do("screen"));
@@ -75,7 +77,7 @@ public class EndOfLevelTest : GameTest
 	{
 		Win(1);
 		Do("click RateUsWindow/NoThanks");
-		string screen = Win(1);
+		string screen = Win(1); // a replay on the next start
 		Assert.Equal(RateUsWindow.Status.Never, RateUsWindow.Instance.status);
 		Assert.DoesNotContain("RateUsWindow/", screen);
 		Assert.Contains("[AskFriendsNotConnect/", screen);

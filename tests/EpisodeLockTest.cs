@@ -1,7 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -52,7 +52,7 @@ public class EpisodeLockTest : GameTest
 	}
 
 	[Fact]
-	public void FriendsHelpAndVideosOpenTheLockAndAFriendHelpsOnce()
+	public async Task FriendsHelpAndVideosOpenTheLockAndAFriendHelpsOnce()
 	{
 		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:18341/");
@@ -62,7 +62,7 @@ public class EpisodeLockTest : GameTest
 		{
 			// Anna answers the player's request for help with the lock twice.
 			for (int k = 0; k < 2; k++)
-				new HttpClient().GetStringAsync("http://127.0.0.1:18341/send_notified?id=100002&to=100001&type=1&item=10").Wait();
+				await new HttpClient().GetStringAsync("http://127.0.0.1:18341/send_notified?id=100002&to=100001&type=1&item=10");
 			Do("click Welcome/btnFBVerical");
 			Do("wait 1");
 			Do("click NotificationGift/buttonOpen");
@@ -70,7 +70,7 @@ public class EpisodeLockTest : GameTest
 			Do("click Messages/itemsContainer/message1/buttonAccept");
 			Do("click Messages/itemsContainer/message1/buttonAccept");
 			Do("click Messages/buttonClose");
-//TMP
+			Assert.Contains("[AskForHelp/", Do("click UnlockMoreLevelsAskFriends/buttonEnter"));
 			DialogManager.HideAll();
 			Assert.Contains("tf_Ads = \"Watch to Unlock 2\"", Do("click Map/episode2/buttonLock"));
 			Assert.Contains("tf_Ads = \"Watch to Unlock 1\"", Do("click UnlockMoreLevelsAskFriends/buttonAds"));

@@ -3,6 +3,7 @@
  * time bomb's window is closed, and what each leads to, back to the map.
  */
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class LevelEndTest : PlayTest

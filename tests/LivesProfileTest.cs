@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +11,7 @@ public class LivesProfileTest : GameTest
 	/// The program's next start on the same saved profile: the profile is saved, every object goes
 	/// and the static state is put back as a new process has it, then the scene is built again.
 	/// </summary>
-	public static void NextStart(TextWriter output)
+	internal static void NextStart(TextWriter output)
 	{
 		LocalStorage.Save();
 		PlayerLoop.Reset();
@@ -69,5 +70,21 @@ public class LivesProfileTest : GameTest
 		DialogManager.HideAll();
 		Main.user.Pays = true;
 		Assert.DoesNotContain("[GetMoreLives/buttonAds]", Do("click StatusBar/livesBlock"));
+	}
+
+	[Fact]
+	public void ALivesNotificationThatCameIsReportedOnTheNextStartOnce()
+	{
+		Do("click DailyBonus/buttonClose");
+		// The lost life comes back in 2 s, with both notifications; they come before the next start.
+		Main.user.lives = 4;
+		Main.user.lastLifeAddedTime = Main.GetUnixTime() - 1798;
+		Main.user.lives = 4;
+		Thread.Sleep(2100);
+		NextStart(output);
+		Assert.Contains("Flurry: ALL_LIVES_RESTORE key=notification_ALL_LIVES_RESTORE lang=en", output.ToString());
+		output.GetStringBuilder().Clear();
+		NextStart(output);
+		Assert.DoesNotContain("_RESTORE", output.ToString());
 	}
 }
