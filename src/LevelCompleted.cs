@@ -57,6 +57,7 @@ public class LevelCompleted : Dialog
 	public override void OnHide()
 	{
 		StatusBar.Instance.ShowMap();
+		Globals.gameType = "map";
 		SoundCollection.PlayMusic("music_map");
 		EventAnalysis.LevelComplite();
 	}

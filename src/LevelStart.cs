@@ -77,6 +77,7 @@ public class LevelStart : Dialog
 		EventAnalysis.flurryController.Events(EventAnalysis._Play_Level, "level", Level.current.id.ToString());
 		TaskManager.Create(Level.current);
 		Globals.inputBlocked = false;
+		Globals.gameType = "game";
 		Globals.field = Field.Create();
 		Globals.field.StartCoroutine(Filler.FillField(Generator.GenerateField(Level.current.key)));
 		StatusBar.Instance.HideMap();

@@ -166,6 +166,8 @@ public class TaskManager
 		Main.user.lives--;
 		EventAnalysis.LevelFailed(Level.current.id);
 		StatusBar.Instance.ShowMap();
+		Globals.gameType = "map";
+		SoundCollection.PlayMusic("music_map");
 		BoosterHelp.Instance.InitInfo();
 	}
 }

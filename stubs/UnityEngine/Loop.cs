@@ -332,15 +332,17 @@ namespace UnityEngine
 			if (IsEngine(c.GetType())) return;
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
-				if (!Serialized(f) || f.GetValue(c) != null) continue;
 				Type ft = f.FieldType;
+				if (!Serialized(f) || (f.GetValue(c) != null && !ft.IsArray)) continue;
 				if (ft.IsArray && Fillable(ft.GetElementType()) && ft.GetElementType() != typeof(TextAsset))
 				{
-					Array a = Array.CreateInstance(ft.GetElementType(), 16);
-					for (int i = 0; i < 16; i++) a.SetValue(Blank(c, f, ft.GetElementType(), f.Name + i, true), i);
+					// A null array gets 16 entries; an array the code sized gets its empty entries filled.
+					Array a = (Array)f.GetValue(c) ?? Array.CreateInstance(ft.GetElementType(), 16);
+					for (int i = 0; i < a.Length; i++)
+						if (a.GetValue(i) == null) a.SetValue(Blank(c, f, ft.GetElementType(), f.Name + i, true), i);
 					f.SetValue(c, a);
 				}
-				else if (Fillable(ft))
+				else if (f.GetValue(c) == null && Fillable(ft))
 					f.SetValue(c, Blank(c, f, ft, f.Name, false));
 			}
 		}
