@@ -10,7 +10,7 @@ public class EndOfLevelTest : GameTest
 	/// </summary>
 	private string Win(int level, bool online = true)
 	{
-		LivesProfileTest.NextStart(output);
+		NextStart(output);
 		if (!online)
 			Application.internetReachability = NetworkReachability.NotReachable;
 		Do("click DailyBonus/buttonClose");

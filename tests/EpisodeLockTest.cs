@@ -15,7 +15,7 @@ public class EpisodeLockTest : GameTest
 	{
 		Main.user.levelsHistory = Enumerable.Repeat(1000L, 5).ToList();
 		Main.user.UnlockLocationTime = waited > 0 ? Main.GetUnixTime() - waited : 0;
-		LivesProfileTest.NextStart(output);
+		NextStart(output);
 		Do("click DailyBonus/buttonClose");
 	}
 

@@ -89,6 +89,17 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// Ends the program, keeping the saved profile, and starts it again.
+	/// </summary>
+	internal static void NextStart(TextWriter output)
+	{
+		LocalStorage.Save();
+		PlayerLoop.Reset();
+		ResetStatics();
+		new Runner(output).Start();
+	}
+
+	/// <summary>
 	/// Runs one typed command and gives what it printed.
 	/// </summary>
 	protected string Do(string command)

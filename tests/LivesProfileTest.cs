@@ -7,18 +7,6 @@ using Xunit;
 
 public class LivesProfileTest : GameTest
 {
-	/// <summary>
-	/// The program's next start on the same saved profile: the profile is saved, every object goes
-	/// and the static state is put back as a new process has it, then the scene is built again.
-	/// </summary>
-	internal static void NextStart(TextWriter output)
-	{
-		LocalStorage.Save();
-		PlayerLoop.Reset();
-		typeof(GameTest).GetMethod("ResetStatics", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		new Runner(output).Start();
-	}
-
 	private static int Lives()
 	{
 		return (int)typeof(AppUser).GetField("_lives", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main.user);

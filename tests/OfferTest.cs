@@ -25,7 +25,7 @@ public class OfferTest : GameTest
 	public void TheLobbyButtonsBoosterOfferGrantsItsBoosters()
 	{
 		Main.user.DayInstall = DateTime.Now.DayOfYear - 3;
-		LivesProfileTest.NextStart(output);
+		NextStart(output);
 		Do("click DailyBonus/buttonClose");
 		string screen = Do("click LobbyButton/Button");
 		Assert.Contains("OfferPopup/text_count_boosterCoins = \"200\nCoins\"", screen);
@@ -41,14 +41,14 @@ public class OfferTest : GameTest
 		Main.user.Pays = true;
 		Main.user.DayInstall = DateTime.Now.DayOfYear - 10;
 		PlayerPrefs.SetInt("FirstPay", DateTime.Now.DayOfYear - 6);
-		LivesProfileTest.NextStart(output);
+		NextStart(output);
 		Do("click DailyBonus/buttonClose");
 		Assert.Contains("OfferPopup/text_count_coins = \"3000\nCoins\"", Do("click Welcome/btnPlayVerical"));
 		InAppStore.PayNext = true;
 		Do("click OfferPopup/btnBuy");
 		Main.user.LastEnterGame = 0;
 		PlayerPrefs.SetInt("FirstPay", DateTime.Now.DayOfYear - 6);
-		LivesProfileTest.NextStart(output);
+		NextStart(output);
 		Do("click DailyBonus/buttonClose");
 		Assert.DoesNotContain("OfferPopup/", Do("click Welcome/btnPlayVerical"));
 		Assert.Contains("OfferPopup/boosts2/textCount = \"x5\"", Do("click LobbyButton/Button"));

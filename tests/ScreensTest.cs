@@ -11,7 +11,7 @@ public class ScreensTest : GameTest
 	public void TheOtherScreensOpenWithTheirTexts()
 	{
 		Main.user.levelsHistory.Add(4321);
-		LivesProfileTest.NextStart(output);
+		NextStart(output);
 		Do("click DailyBonus/buttonClose");
 		string screen = Do("click Welcome/btnPlayVerical");
 		Assert.Contains("LevelStart/tf_title = \"Level 2\"", screen);
