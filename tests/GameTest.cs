@@ -45,7 +45,8 @@ public abstract class GameTest : IDisposable
 	/// <summary>
 	/// The game's and the stand-ins' static state as a new process has it: the first test records
 	/// each static field as its initializer left it (with the contents of its lists, dictionaries,
-	/// arrays and plain objects), and every later test puts that back.
+	/// arrays and plain objects), and every later test puts that back. The server stand-in is
+	/// started and stopped by the tests that use it.
 	/// </summary>
 	private static void ResetStatics()
 	{
@@ -56,7 +57,7 @@ public abstract class GameTest : IDisposable
 		}
 		restore = new List<Action>();
 		Type[] types = new[] { typeof(Main).Assembly, typeof(JSONObject).Assembly }.SelectMany(a => a.GetTypes())
-			.Where(t => !t.IsGenericTypeDefinition && !(t.Namespace ?? "").StartsWith("UnityEngine")).ToArray();
+			.Where(t => !t.IsGenericTypeDefinition && !(t.Namespace ?? "").StartsWith("UnityEngine") && t != typeof(GameServerStandIn)).ToArray();
 		foreach (Type type in types)
 			RuntimeHelpers.RunClassConstructor(type.TypeHandle);
 		foreach (FieldInfo field in types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)).Where(f => !f.IsLiteral && !f.IsInitOnly))
