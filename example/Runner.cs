@@ -244,7 +244,7 @@ public class Runner
 		if (ball != null)
 		{
 			if (ball is BlockerMove)
-				piece = "m" + ball.colorId;
+				piece = "m.";
 			else if (ball is BallTimeBomb)
 				piece = "t" + ball.colorId;
 			else

@@ -3,13 +3,11 @@
  * and then runs the action given with the message, if any (Welcome passes a retry of the connect).
  */
 using System;
-using UnityEngine;
 using UnityEngine.UI;
 
 public class Alert : Dialog
 {
 	private static Alert _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_message;
 	public Button buttonOk;
@@ -60,12 +58,5 @@ public class Alert : Dialog
 		tf_message.text = text;
 		this.callback = callback;
 		DialogManager.ShowDialog(this);
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

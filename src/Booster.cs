@@ -35,7 +35,7 @@ public class Booster
 	public int levelNeed;
 	public bool beforeGame;
 	/// <summary>
-	/// The booster's buttons on the landscape and portrait game screens, when they exist.
+	/// Its button in LevelStart's booster menu, if it has one; no screen sets item2.
 	/// </summary>
 	public BoosterItem item;
 	public BoosterItem item2;

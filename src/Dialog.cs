@@ -55,7 +55,6 @@ public class Dialog : MonoBehaviour
 
 	public virtual void OnScreenSizeChanged()
 	{
-		Initialize();
 	}
 
 	/// <summary>

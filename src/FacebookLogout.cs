@@ -3,13 +3,11 @@
  * forgets the friends, their messages and the server login, saves, and raises OnChangeUser so
  * friend lists reload on the next login.
  */
-using UnityEngine;
 using UnityEngine.UI;
 
 public class FacebookLogout : Dialog
 {
 	private static FacebookLogout _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Button buttonLogout;
 	public Text tf_buttonLogout;
@@ -62,12 +60,5 @@ public class FacebookLogout : Dialog
 	{
 		SoundCollection.PlaySound("sound_click_button");
 		DialogManager.ShowDialog(this);
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

@@ -19,7 +19,6 @@ public class FieldObject : MonoBehaviour
 	private float _x;
 	private float _y;
 	private float _z;
-	private float _rotation;
 
 	public float x
 	{
@@ -35,7 +34,6 @@ public class FieldObject : MonoBehaviour
 
 	public float z
 	{
-		get { return _z; }
 		set
 		{
 			_z = value;
@@ -48,12 +46,7 @@ public class FieldObject : MonoBehaviour
 	/// </summary>
 	public float rotation
 	{
-		get { return _rotation; }
-		set
-		{
-			_rotation = value;
-			transform.localRotation = Quaternion.Euler(0, 0, value);
-		}
+		set { transform.localRotation = Quaternion.Euler(0, 0, value); }
 	}
 
 	public Vector2 position

@@ -9,7 +9,6 @@ using UnityEngine.UI;
 public class GetMoreLives : Dialog
 {
 	private static GetMoreLives _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_lives;
 	public Text tf_timer;
@@ -86,12 +85,5 @@ public class GetMoreLives : Dialog
 		buttonAds.gameObject.SetActive(!Main.user.Pays);
 		Update();
 		DialogManager.ShowDialog(this);
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

@@ -2,8 +2,6 @@
  * Glass under a cell, one or two layers. A ball blown on it takes a layer off; the last layer frees
  * the cell of its glass.
  */
-using UnityEngine;
-
 public class Glass : FieldObject
 {
 	public Cell cell;

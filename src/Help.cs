@@ -1,13 +1,11 @@
 /*
  * The rules of the game, opened from the status bar's settings.
  */
-using UnityEngine;
 using UnityEngine.UI;
 
 public class Help : Dialog
 {
 	private static Help _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_hint;
 
@@ -44,12 +42,5 @@ public class Help : Dialog
 	{
 		SoundCollection.PlaySound("sound_click_button");
 		DialogManager.ShowDialog(this);
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

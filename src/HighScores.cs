@@ -3,13 +3,11 @@
  * before the first win). It is not stacked by DialogManager: InitInfo and HideThis switch it on
  * and off, so BoosterOffer can tell from activeSelf whether it was showing.
  */
-using UnityEngine;
 using UnityEngine.UI;
 
 public class HighScores : Dialog
 {
 	private static HighScores _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_score;
 
@@ -52,12 +50,5 @@ public class HighScores : Dialog
 	public void HideThis()
 	{
 		gameObject.SetActive(false);
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

@@ -3,13 +3,11 @@
  * dialogsToClose (BoosterUnlocked) has been closed; closing it leads back to the map.
  */
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.UI;
 
 public class LevelCompleted : Dialog
 {
 	private static LevelCompleted _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_score;
 	public Button buttonContinue;
@@ -60,12 +58,5 @@ public class LevelCompleted : Dialog
 		Globals.gameType = "map";
 		SoundCollection.PlayMusic("music_map");
 		EventAnalysis.LevelComplite();
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

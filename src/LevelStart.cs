@@ -6,13 +6,11 @@
  * watches it. Without lives GetMoreLives opens instead. Its booster menu holds a BoosterItem for
  * each kind taken before a level.
  */
-using UnityEngine;
 using UnityEngine.UI;
 
 public class LevelStart : Dialog
 {
 	private static LevelStart _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_task;
 	public Text tf_moves;
@@ -89,13 +87,5 @@ public class LevelStart : Dialog
 	public override void OnHide()
 	{
 		HighScores.Instance.HideThis();
-		base.OnHide();
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

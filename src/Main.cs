@@ -11,19 +11,11 @@ public class Main : MonoBehaviour
 {
 	public static AppUser user;
 
-	private static Main _instance;
-
-	public static Main Instance
-	{
-		get { return _instance; }
-	}
-
 	private int screenWidth;
 	private int screenHeight;
 
 	void Awake()
 	{
-		_instance = this;
 		screenWidth = Screen.width;
 		screenHeight = Screen.height;
 		LocalStorage.Load();

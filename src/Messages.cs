@@ -15,7 +15,6 @@ public class Messages : Dialog
 	public const int ASK = 2;
 
 	private static Messages _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_empty;
 	public Image itemsContainer;
@@ -138,12 +137,5 @@ public class Messages : Dialog
 		ServerData.messages.Remove(message);
 		Main.user.messages = ServerData.messages.Count;
 		ShowMessages();
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

@@ -2,13 +2,11 @@
  * Tells the player, on entering the game, that friends' messages are waiting; its button opens
  * Messages. ShowGift does nothing when there are none.
  */
-using UnityEngine;
 using UnityEngine.UI;
 
 public class NotificationGift : Dialog
 {
 	private static NotificationGift _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_hint;
 	public Button buttonOpen;
@@ -56,12 +54,5 @@ public class NotificationGift : Dialog
 			return;
 		tf_hint.text = Localization.t("popup_gift_hint", Main.user.messages);
 		DialogManager.ShowDialog(this);
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

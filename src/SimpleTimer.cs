@@ -14,17 +14,14 @@ public class SimpleTimer : MonoBehaviour
 
 	public bool IsGlobal
 	{
-		get { return isGlobal; }
 		set
 		{
-			isGlobal = value;
-			if (isGlobal)
+			if (value)
 			{
 				DontDestroyOnLoad(gameObject);
 			}
 		}
 	}
-	private bool isGlobal = false;
 
 	public static SimpleTimer SetTimeout(Action action, float time)
 	{

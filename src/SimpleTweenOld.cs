@@ -1,14 +1,6 @@
 /*
- * The earlier tween call, kept for the coconut's roll: a straight move to a pixel point over a
- * time, then onComplete.
+ * The earlier tween call, kept for the coconut's roll: SimpleTween's straight move.
  */
-using System;
-using UnityEngine;
-
-public class SimpleTweenOld
+public class SimpleTweenOld : SimpleTween
 {
-	public static void TweenTo(FieldObject target, Vector2 to, float time, Action onComplete)
-	{
-		SimpleTween.TweenTo(target, to, time, onComplete);
-	}
 }

@@ -4,7 +4,6 @@
  * hidden portals that bridge a gap in a column itself. An exit becomes its cell's portal.
  */
 using System.Collections.Generic;
-using UnityEngine;
 
 public class Teleport : FieldObject
 {

@@ -1,16 +1,13 @@
 /*
  * Opens when a time bomb's count runs out: for price coins the bombs get five more moves
  * (GameEvents.AddTimeBombMovies) and the level goes on; closing the window loses the level. While
- * it is open the board takes no input and the level's end check waits. InitInfo's flags name why
- * the level is about to be lost: moves or time ended, or else the bomb went off.
+ * it is open the board takes no input and the level's end check waits.
  */
-using UnityEngine;
 using UnityEngine.UI;
 
 public class TimeBombWindow : Dialog
 {
 	private static TimeBombWindow _instance;
-	public Image popupBG;
 	public Text tf_title;
 	public Text tf_hint;
 	public Text tf_price;
@@ -45,15 +42,17 @@ public class TimeBombWindow : Dialog
 		tf_buttonBuy.text = Localization.t("button_buy");
 	}
 
+	/// <summary>
+	/// Its one caller, the time bomb, passes false for both flags: the bomb went off.
+	/// </summary>
 	public void InitInfo(bool movesEnded, bool timeEnded)
 	{
-		string reason = movesEnded ? "moves" : timeEnded ? "time" : "time_bomb";
-		tf_title.text = Localization.t(reason + "_ended_title");
+		tf_title.text = Localization.t("time_bomb_ended_title");
 		tf_price.text = price.ToString();
 		bought = false;
 		TaskManager.currentTask.paused = true;
 		Globals.inputBlocked = true;
-		EventAnalysis.flurryController.Events(EventAnalysis._PreLoose, "level", Level.current.id.ToString(), "type", reason);
+		EventAnalysis.flurryController.Events(EventAnalysis._PreLoose, "level", Level.current.id.ToString(), "type", "time_bomb");
 		DialogManager.ShowDialog(this);
 	}
 
@@ -84,12 +83,5 @@ public class TimeBombWindow : Dialog
 		{
 			TaskManager.currentTask.Lose();
 		}
-	}
-
-	public override void DestroyDialog()
-	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		_instance = null;
-		base.DestroyDialog();
 	}
 }

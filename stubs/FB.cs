@@ -64,8 +64,7 @@ public class FB
 	{
 		SdkStandIn.Later(() =>
 		{
-			string file = Path.Combine(AppContext.BaseDirectory, "facebook.json");
-			settings = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : null;
+			settings = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "facebook.json")));
 			onInitComplete();
 		});
 	}
@@ -116,10 +115,9 @@ public class FB
 			if (IsLoggedIn)
 			{
 				result = new FBResult(new JObject { ["request"] = (++lastRequest).ToString(), ["to"] = new JArray(to) }.ToString());
-				Console.WriteLine("Facebook: request " + lastRequest + " to " + string.Join(",", to) + ": " + title + ": " + message + (data == "" ? "" : " [" + data + "]"));
+				Console.WriteLine("Facebook: request " + lastRequest + " to " + string.Join(",", to) + ": " + title + ": " + message);
 			}
-			if (callback != null)
-				callback(result);
+			callback(result);
 		});
 	}
 
@@ -127,7 +125,7 @@ public class FB
 	{
 		public static void LogEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
 		{
-			Console.WriteLine("Facebook: app event " + logEvent + (valueToSum == null ? "" : " value=" + valueToSum) + string.Concat((parameters ?? new Dictionary<string, object>()).OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => " " + p.Key + "=" + p.Value)));
+			Console.WriteLine("Facebook: app event " + logEvent + string.Concat((parameters ?? new Dictionary<string, object>()).OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => " " + p.Key + "=" + p.Value)));
 		}
 	}
 }

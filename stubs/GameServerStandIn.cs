@@ -27,11 +27,6 @@ public class GameServerStandIn
 	static Dictionary<string, JObject> players = new Dictionary<string, JObject>();
 	static int lastMessage;
 
-	public static int Port
-	{
-		get { return int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out int port) ? port : 8089; }
-	}
-
 	public static void Start(int port = 0)
 	{
 		Stop();
@@ -41,7 +36,9 @@ public class GameServerStandIn
 			lastMessage = 0;
 		}
 		HttpListener server = listener = new HttpListener();
-		server.Prefixes.Add("http://127.0.0.1:" + (port == 0 ? Port : port) + "/");
+		if (port == 0 && !int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port))
+			port = 8089;
+		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		server.Start();
 		Task.Run(async () =>
 		{

@@ -47,8 +47,7 @@ public class MainScene : MonoBehaviour
 		SdkStandIn.Later(() =>
 		{
 			Console.WriteLine("MediaBrix: rewarded video played to its end");
-			if (onAdRewardConfirmation != null)
-				onAdRewardConfirmation();
+			onAdRewardConfirmation?.Invoke();
 			Load();
 		});
 	}

@@ -28,8 +28,7 @@ public class UnityAdsHelper
 			Console.WriteLine("Unity Ads: " + zone + " played to its end");
 			Action finished = onFinished;
 			onFinished = null;
-			if (finished != null)
-				finished();
+			finished?.Invoke();
 			Cache();
 		});
 	}

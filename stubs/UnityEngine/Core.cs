@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int nextId;
-		internal int id = ++nextId;
 		internal bool dead;
 		internal string m_Name;
 
@@ -18,12 +16,7 @@ namespace UnityEngine
 			set { Component c = this as Component; if (c != null) c.go.m_Name = value; else m_Name = value; }
 		}
 
-		internal Object Copy()
-		{
-			Object o = (Object)MemberwiseClone();
-			o.id = ++nextId;
-			return o;
-		}
+		internal Object Copy() { return (Object)MemberwiseClone(); }
 
 		static bool Same(Object a, Object b)
 		{
@@ -38,7 +31,7 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !Same(a, b); }
 		public static implicit operator bool(Object o) { return (object)o != null && !o.dead; }
 		public override bool Equals(object o) { return o is Object ? Same(this, (Object)o) : o == null && dead; }
-		public override int GetHashCode() { return id; }
+		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
@@ -147,7 +140,7 @@ namespace UnityEngine
 		{
 			if (!activeInHierarchy) return;
 			foreach (Component c in comps.ToArray())
-				if (c is MonoBehaviour) Engine.Call(c, methodName, value, true);
+				if (c is MonoBehaviour) Engine.Call(c, methodName, value);
 		}
 
 		public static GameObject Find(string name)
@@ -173,7 +166,7 @@ namespace UnityEngine
 		internal Transform _parent;
 		internal List<Transform> children = new List<Transform>();
 		internal Vector3 lp;
-		internal Quaternion lr = Quaternion.identity;
+		internal Quaternion lr = new Quaternion(0, 0, 0, 1);
 		internal Vector3 ls = Vector3.one;
 
 		public Transform parent { get { return _parent; } set { SetParent(value); } }
@@ -199,7 +192,7 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
+		public Quaternion localRotation { set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 lossyScale { get { return _parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls); } }
 
@@ -289,35 +282,22 @@ namespace UnityEngine
 
 	public enum SendMessageOptions
 	{
-		RequireReceiver,
 		DontRequireReceiver,
 	}
 
-	public class YieldInstruction { }
-
-	/// <summary>A coroutine that yields one waits while keepWaiting is true.</summary>
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal double wake;
 		internal int startFrame;
-		internal Coroutine waitFor;
 
 		/// <summary>Runs the routine up to its next yield; nested routines run in place.</summary>
 		internal void Advance()
@@ -333,16 +313,11 @@ namespace UnityEngine
 				}
 				object y = e.Current;
 				if (y is IEnumerator) { stack.Push((IEnumerator)y); continue; }
-				if (y is Coroutine && ((Coroutine)y).done) continue;
-				waitFor = y as Coroutine;
 				wake = y is WaitForSeconds ? Engine.now + ((WaitForSeconds)y).seconds : 0;
 				return;
 			}
 		}
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }

@@ -1,9 +1,7 @@
 // Stands in for the Unity engine: the UI event system (headless: no pointer over the UI, nothing selected).
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour { }
-
-	public class EventSystem : UIBehaviour
+	public class EventSystem : MonoBehaviour
 	{
 		static EventSystem _current;
 

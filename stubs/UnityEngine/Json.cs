@@ -1,7 +1,8 @@
-// Stands in for the Unity engine: JsonUtility (public and [SerializeField] fields only, no properties;
-// fields of engine object types are left out; a field missing from the text keeps its initializer).
+// Stands in for the Unity engine: JsonUtility (public fields only, no properties; fields of engine
+// object types are left out; a field missing from the text keeps its initializer).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -14,18 +15,7 @@ namespace UnityEngine
 		{
 			protected override List<MemberInfo> GetSerializableMembers(Type type)
 			{
-				List<MemberInfo> list = new List<MemberInfo>();
-				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (Engine.Serialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType)) list.Add(f);
-				return list;
-			}
-
-			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-			{
-				JsonProperty p = base.CreateProperty(member, memberSerialization);
-				p.Readable = p.Writable = true;
-				return p;
+				return type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => Engine.Serialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType)).ToList<MemberInfo>();
 			}
 		}
 

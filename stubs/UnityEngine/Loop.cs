@@ -33,10 +33,9 @@ namespace UnityEngine
 				if (!b.dead && b.enabledState && b.started) Engine.Lifecycle(b, "Update");
 			foreach (Coroutine c in Engine.coroutines.ToArray())
 			{
-				if (c.done || c.startFrame == Time.frameCount || (c.waitFor != null && !c.waitFor.done) || c.wake > Engine.now + Engine.Eps) continue;
+				if (c.done || c.startFrame == Time.frameCount || c.wake > Engine.now + Engine.Eps) continue;
 				Engine.Run(c);
 			}
-			Input.EndFrame();
 			Predicate<KeyValuePair<Object, double>> due = d => d.Value <= Engine.now + Engine.Eps;
 			List<KeyValuePair<Object, double>> destroys = Engine.pendingDestroy.FindAll(due);
 			Engine.pendingDestroy.RemoveAll(due);
@@ -102,25 +101,19 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		static string Name(string path) { return path.Substring(path.LastIndexOf('/') + 1); }
 
 		/// <summary>A shipped file loads as a TextAsset; a missing prefab is a blank template named after the
-		/// path's last part; other missing art is a blank asset.</summary>
-		public static Object Load(string path, Type type)
+		/// path's last part.</summary>
+		public static Object Load(string path)
 		{
-			string n = path.Substring(path.LastIndexOf('/') + 1);
-			if (type == typeof(Object) || type == typeof(TextAsset))
-			{
-				Object text = Cached("text:" + path, () => File(path));
-				if (text != null || type == typeof(TextAsset)) return text;
-			}
-			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-			{
-				GameObject g = (GameObject)Cached("prefab:" + path, () => new GameObject(n) { blank = true, asset = true });
-				return type == typeof(Object) || type == typeof(GameObject) ? g : g.GetComponent(type);
-			}
-			return Cached(type.FullName + ":" + path, () => Engine.Asset(type, n));
+			return Cached("text:" + path, () => File(path)) ?? Cached("prefab:" + path, () => new GameObject(Name(path)) { blank = true, asset = true });
+		}
+
+		/// <summary>A shipped file as a TextAsset; other missing art is a blank asset.</summary>
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)(typeof(T) == typeof(TextAsset) ? Cached("text:" + path, () => File(path)) : Cached(typeof(T).FullName + ":" + path, () => Engine.Asset(typeof(T), Name(path))));
 		}
 	}
 
@@ -183,35 +176,31 @@ namespace UnityEngine
 		internal static void Lifecycle(Behaviour b, string name)
 		{
 			if (!(b is MonoBehaviour)) return;
-			IEnumerator r = Call(b, name, null, false) as IEnumerator;
+			IEnumerator r = Call(b, name, null) as IEnumerator;
 			if (r != null) StartCoroutine((MonoBehaviour)b, r);
 		}
 
-		static MethodInfo Method(Type type, string name, bool withArg)
+		static MethodInfo Method(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + "." + name + withArg;
+			string key = type.AssemblyQualifiedName + "." + name;
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(Declared))
-					if (m.Name == name && m.GetParameters().Length <= (withArg ? 1 : 0)
+					if (m.Name == name && m.GetParameters().Length <= 1
 						&& (found == null || m.GetParameters().Length > found.GetParameters().Length))
 						found = m;
 			return methods[key] = found;
 		}
 
 		/// <summary>Calls a method by name (any visibility, inherited too) with no argument or one.</summary>
-		internal static object Call(object target, string name, object arg, bool withArg)
+		internal static object Call(object target, string name, object arg)
 		{
-			MethodInfo m = Method(target.GetType(), name, withArg);
+			MethodInfo m = Method(target.GetType(), name);
 			if (m == null) return null;
-			ParameterInfo[] ps = m.GetParameters();
-			object[] args = null;
-			if (ps.Length == 1)
-				args = new object[] { arg == null && ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : arg };
 			try
 			{
-				return m.Invoke(target, args);
+				return m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -237,7 +226,6 @@ namespace UnityEngine
 
 		internal static void Run(Coroutine c)
 		{
-			c.waitFor = null;
 			try
 			{
 				c.Advance();
@@ -299,12 +287,11 @@ namespace UnityEngine
 			return t.Assembly == typeof(Object).Assembly && t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 		}
 
-		/// <summary>Fields that a prefab would carry: public or [SerializeField], not delegates or dictionaries.</summary>
+		/// <summary>Fields that a prefab would carry: public, not delegates or dictionaries.</summary>
 		internal static bool Serialized(FieldInfo f)
 		{
 			Type t = f.FieldType;
-			return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-				&& !typeof(Delegate).IsAssignableFrom(t) && (!t.IsGenericType || t.GetGenericTypeDefinition() == typeof(List<>));
+			return f.IsPublic && !typeof(Delegate).IsAssignableFrom(t) && (!t.IsGenericType || t.GetGenericTypeDefinition() == typeof(List<>));
 		}
 
 		static IEnumerable<FieldInfo> Fields(Type type)
@@ -315,8 +302,7 @@ namespace UnityEngine
 
 		static bool Fillable(Type t)
 		{
-			return IsEngine(t) && typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Object)
-				&& t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
+			return IsEngine(t) && typeof(Object).IsAssignableFrom(t);
 		}
 
 		internal static Object Asset(Type t, string name)
@@ -329,49 +315,41 @@ namespace UnityEngine
 		/// <summary>Fills a new game component's null serialized engine-type fields as a prefab would.</summary>
 		internal static void Fill(Component c)
 		{
-			if (IsEngine(c.GetType())) return;
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
 				Type ft = f.FieldType;
 				if (!Serialized(f) || (f.GetValue(c) != null && !ft.IsArray)) continue;
-				if (ft.IsArray && Fillable(ft.GetElementType()) && ft.GetElementType() != typeof(TextAsset))
+				if (ft.IsArray && Fillable(ft.GetElementType()))
 				{
 					// A null array gets 16 entries; an array the code sized gets its empty entries filled.
 					Array a = (Array)f.GetValue(c) ?? Array.CreateInstance(ft.GetElementType(), 16);
 					for (int i = 0; i < a.Length; i++)
-						if (a.GetValue(i) == null) a.SetValue(Blank(c, f, ft.GetElementType(), f.Name + i, true), i);
+						if (a.GetValue(i) == null) a.SetValue(Blank(c, ft.GetElementType(), f.Name + i), i);
 					f.SetValue(c, a);
 				}
-				else if (f.GetValue(c) == null && Fillable(ft))
-					f.SetValue(c, Blank(c, f, ft, f.Name, false));
+				else if (Fillable(ft))
+					f.SetValue(c, Blank(c, ft, f.Name));
 			}
 		}
 
-		static object Blank(Component owner, FieldInfo f, Type t, string name, bool inArray)
+		static object Blank(Component owner, Type t, string name)
 		{
 			if (t == typeof(TextAsset))
-				return Resources.File(owner.GetType().Name + "/" + f.Name) ?? Resources.File(f.DeclaringType.Name + "/" + f.Name);
+				return Resources.File(owner.GetType().Name + "/" + name);
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Asset(t, name);
-			if (!inArray && (typeof(Transform).IsAssignableFrom(t) || t == typeof(Animator) || t == typeof(SpriteRenderer)))
+			if (typeof(Transform).IsAssignableFrom(t) || t == typeof(Animator) || t == typeof(SpriteRenderer))
 				return owner.go.GetComponent(t) ?? owner.go.AddComponent(t);
 			GameObject child = owner.transform.Find(name).go;
 			if (t == typeof(GameObject)) return child;
 			return child.GetComponent(t) ?? child.AddComponent(t);
 		}
 
-		/// <summary>Copies an object with its hierarchy and components; references inside the copied
+		/// <summary>Copies a game object with its hierarchy and components; references inside the copied
 		/// hierarchy point to the copies. Game components get their serialized fields copied.</summary>
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-			Component oc = original as Component;
-			GameObject src = oc != null ? oc.go : original as GameObject;
-			if (src == null)
-			{
-				Object a = original.Copy();
-				a.m_Name = original.m_Name + "(Clone)";
-				return a;
-			}
+			GameObject src = (GameObject)original;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = CloneTree(src, map);
 			foreach (KeyValuePair<Object, Object> kv in map)
@@ -383,7 +361,7 @@ namespace UnityEngine
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
 			Refresh(root);
-			return oc != null ? map[oc] : root;
+			return root;
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)

@@ -23,22 +23,14 @@ namespace UnityEngine
 		LeftAlt,
 	}
 
-	/// <summary>Input is what the start program sets.</summary>
+	/// <summary>Input is what the start program sets; it presses no mouse button (it sends the mouse messages).</summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-		static readonly HashSet<int> buttonsDown = new HashSet<int>();
 
 		public static Vector3 mousePosition { get; set; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
-
-		/// <summary>Makes GetMouseButtonDown(button) true until the end of the next frame.</summary>
-		public static void SetMouseButtonDown(int button, bool down)
-		{
-			if (down) buttonsDown.Add(button);
-			else buttonsDown.Remove(button);
-		}
+		public static bool GetMouseButtonDown(int button) { return false; }
 
 		public static void SetKey(KeyCode key, bool held)
 		{
@@ -46,12 +38,9 @@ namespace UnityEngine
 			else keys.Remove(key);
 		}
 
-		internal static void EndFrame() { buttonsDown.Clear(); }
-
 		internal static void Clear()
 		{
 			keys.Clear();
-			buttonsDown.Clear();
 			mousePosition = Vector3.zero;
 		}
 	}
@@ -72,7 +61,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork,
 	}
 
@@ -186,14 +174,11 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { m_Name = texture.name }; }
 	}
 
-	public class Texture : Object
+	public class Texture2D : Object
 	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
+		public int width { get; }
+		public int height { get; }
 
-	public class Texture2D : Texture
-	{
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
@@ -213,8 +198,8 @@ namespace UnityEngine
 	/// <summary>Takes parameters and states and plays nothing.</summary>
 	public class Animator : Behaviour
 	{
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get; set; } = 1;
+		public RuntimeAnimatorController runtimeAnimatorController { set { } }
+		public float speed { set { } }
 		public void SetTrigger(string name) { Play(name); }
 		public void SetInteger(string name, int value) { }
 		public void SetBool(string name, bool value) { }
@@ -229,8 +214,7 @@ namespace UnityEngine
 			if (events == null)
 			{
 				events = new Dictionary<string, string>();
-				TextAsset table = Resources.File("AnimationEvents");
-				foreach (string line in table == null ? new string[0] : table.text.Split('\n'))
+				foreach (string line in Resources.File("AnimationEvents").text.Split('\n'))
 					if (line.Contains("="))
 						events[line.Split('=')[0].Trim()] = line.Split('=')[1].Trim();
 			}
@@ -245,20 +229,19 @@ namespace UnityEngine
 		IEnumerator End(string method)
 		{
 			yield return null;
-			gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessage(method);
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
+		public bool enabled { set { } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
+		public Sprite sprite { set { } }
 	}
 
 	public class AudioClip : Object { }
@@ -266,8 +249,8 @@ namespace UnityEngine
 	/// <summary>Sound is accepted and dropped.</summary>
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip { get; set; }
-		public bool loop { get; set; }
+		public AudioClip clip { set { } }
+		public bool loop { set { } }
 		public void Play() { }
 		public void Stop() { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }

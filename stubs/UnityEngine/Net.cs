@@ -1,13 +1,14 @@
 // Stands in for the Unity engine: WWW, sending real HTTP through System.Net.Http.
 using System;
+using System.Collections;
 using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	/// <summary>The request runs at once; a look at isDone, text or error waits for its answer, so a
-	/// reply counts as arriving within the frame (as a local server's does).</summary>
-	public class WWW : CustomYieldInstruction
+	/// <summary>The request runs at once; a coroutine yielding it, or a look at text or error, waits for
+	/// its answer, so a reply counts as arriving within the frame (as a local server's does).</summary>
+	public class WWW : IEnumerator
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task task;
@@ -31,9 +32,10 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { task.Wait(); return true; } }
 		public string text { get { task.Wait(); return _text; } }
 		public string error { get { task.Wait(); return _error; } }
-		public override bool keepWaiting { get { return !isDone; } }
+		public object Current { get { return null; } }
+		public bool MoveNext() { task.Wait(); return false; }
+		public void Reset() { }
 	}
 }

@@ -1,29 +1,26 @@
 // Stands in for the Unity engine: UI components (Text, Image, Button, Toggle, ScrollRect). Drawing is dropped.
-using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-	public class Graphic : UIBehaviour
+	public class Graphic : MonoBehaviour
 	{
-		public Color color { get; set; } = Color.white;
+		public Color color { get; set; } = new Color(1, 1, 1, 1);
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text { get; set; } = "";
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
 		public void SetNativeSize() { }
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable { get; set; } = true;
 		public Animator animator { get { return GetComponent<Animator>(); } }
@@ -32,13 +29,13 @@ namespace UnityEngine.UI
 	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 	}
 
 	public class Toggle : Selectable
 	{
 		public class ToggleEvent : UnityEvent<bool> { }
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		public ToggleEvent onValueChanged { get; } = new ToggleEvent();
 		bool _isOn;
 
 		/// <summary>A change raises onValueChanged.</summary>
@@ -54,8 +51,5 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ScrollRect : UIBehaviour
-	{
-		public RectTransform content { get; set; }
-	}
+	public class ScrollRect : MonoBehaviour { }
 }
