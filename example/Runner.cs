@@ -73,7 +73,6 @@ public class Runner
 			switch (words[0])
 			{
 			case "quit":
-				LocalStorage.Save();
 				return false;
 			case "wait":
 				PlayerLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture));

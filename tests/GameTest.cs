@@ -90,7 +90,7 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
-	/// Ends the program, keeping the saved profile, and starts it again.
+	/// Ends the program and starts it again on the saved profile, with what the test set in it.
 	/// </summary>
 	internal static void NextStart(TextWriter output)
 	{
