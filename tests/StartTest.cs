@@ -40,7 +40,7 @@ public class StartTest : GameTest
 		Assert.False(welcome.popupBG.gameObject.activeSelf);
 		Assert.Equal(1.5f, welcome.transform.localScale.x);
 		Screen.SetResolution(1280, 960, true);
-		GameEvents.OnScreenSizeChanged();
+		Do("wait 0.1");
 		Assert.False(welcome.vertical.gameObject.activeSelf);
 		Assert.True(welcome.popupBG.gameObject.activeSelf);
 		Assert.Equal(1.5f, welcome.transform.localScale.x);
