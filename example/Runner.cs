@@ -164,14 +164,19 @@ public class Runner
 		{ "ctrl", KeyCode.LeftControl }, { "alt", KeyCode.LeftAlt }, { "shift", KeyCode.LeftShift }
 	};
 
+	/// <summary>
+	/// Clicks the piece in cell (I, J), else the blocker there.
+	/// </summary>
 	public static void Tap(int i, int j, params string[] held)
 	{
-		Ball ball = Cell.GetBall(i, j);
-		if (ball == null)
+		FieldObject target = Cell.GetBall(i, j);
+		if (target == null)
+			target = Cell.GetBlocker(i, j);
+		if (target == null)
 			throw new ArgumentException("no piece at " + i + " " + j);
 		foreach (string key in held)
 			Input.SetKey(keys[key], true);
-		Click(ball.gameObject);
+		Click(target.gameObject);
 		foreach (string key in held)
 			Input.SetKey(keys[key], false);
 	}

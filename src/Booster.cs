@@ -35,17 +35,23 @@ public class Booster
 	public int levelNeed;
 	public bool beforeGame;
 	/// <summary>
-	/// Its button in LevelStart's booster menu, if it has one; no screen sets item2.
+	/// Its buttons: in LevelStart's booster menu for a kind taken before a level; on the landscape
+	/// (item) and portrait (item2) game panels for one used during it.
 	/// </summary>
 	public BoosterItem item;
 	public BoosterItem item2;
+	/// <summary>
+	/// What a kind taken before a level puts on the board.
+	/// </summary>
+	public Ball.Type[] pieces;
 
-	protected Booster(int type, int levelNeed, bool beforeGame)
+	protected Booster(int type, int levelNeed, bool beforeGame, params Ball.Type[] pieces)
 	{
 		this.type = type;
 		id = type + 1;
 		this.levelNeed = levelNeed;
 		this.beforeGame = beforeGame;
+		this.pieces = pieces;
 	}
 
 	public int count
@@ -75,15 +81,44 @@ public class Booster
 	public void UpdateCount()
 	{
 		LocalStorage.Save();
+		if (item != null)
+			item.UpdateCount();
+		if (item2 != null)
+			item2.UpdateCount();
 	}
 
 	/// <summary>
-	/// Uses one from the stock.
+	/// Uses one from the stock; a kind taken before a level puts its pieces on the board once the
+	/// board is built.
 	/// </summary>
 	public virtual void activate()
 	{
 		count--;
 		UpdateCount();
+		if (beforeGame)
+			GameEvents.OnFieldInitialized += PutPieces;
+	}
+
+	/// <summary>
+	/// Turns random plain pieces of the new board into the kind's pieces.
+	/// </summary>
+	void PutPieces()
+	{
+		GameEvents.OnFieldInitialized -= PutPieces;
+		List<Ball> simple = new List<Ball>();
+		for (int i = 0; i < GameConfig.FIELD_SIZE; i++)
+			for (int j = 0; j < GameConfig.FIELD_SIZE; j++)
+			{
+				Cell cell = Cell.GetCell(i, j);
+				if (!cell.isBlocked && cell.ball != null && cell.ball.GetType() == typeof(Ball))
+					simple.Add(cell.ball);
+			}
+		foreach (Ball.Type piece in pieces)
+		{
+			Ball ball = simple[Random.Range(0, simple.Count)];
+			simple.Remove(ball);
+			ball.ChangeType(piece, Random.Range(0, 2) == 0);
+		}
 	}
 
 	public static Booster GetBoosterByType(int type)

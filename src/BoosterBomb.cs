@@ -5,7 +5,7 @@ public class BoosterBomb : Booster
 {
 	public static BoosterBomb instance = new BoosterBomb();
 
-	BoosterBomb() : base(3, 5, true)
+	BoosterBomb() : base(3, 5, true, Ball.Type.BOMB)
 	{
 	}
 }

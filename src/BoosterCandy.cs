@@ -5,7 +5,7 @@ public class BoosterCandy : Booster
 {
 	public static BoosterCandy instance = new BoosterCandy();
 
-	BoosterCandy() : base(4, 6, true)
+	BoosterCandy() : base(4, 6, true, Ball.Type.STRIPPED, Ball.Type.WRAPPED)
 	{
 	}
 }

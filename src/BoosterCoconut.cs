@@ -5,7 +5,7 @@ public class BoosterCoconut : Booster
 {
 	public static BoosterCoconut instance = new BoosterCoconut();
 
-	BoosterCoconut() : base(2, 4, true)
+	BoosterCoconut() : base(2, 4, true, Ball.Type.COCONUT)
 	{
 	}
 }

@@ -1,7 +1,9 @@
 /*
- * A booster's button in LevelStart's booster menu, showing the stock; Booster.item points at it
- * and UpdateCount refreshes the number after the stock changed. A kind not unlocked yet tells at
- * which level it opens, and one out of stock is offered for coins.
+ * A booster's button, in LevelStart's booster menu or on a game panel, showing the stock;
+ * Booster.item points at it and UpdateCount refreshes the number after the stock changed. A kind
+ * not unlocked yet tells at which level it opens, and one out of stock is offered for coins. One
+ * in stock is chosen for the level by a click and unchosen by another, when it is taken before a
+ * level, else used at once.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +12,20 @@ public class BoosterItem : MonoBehaviour
 {
 	public Booster booster;
 	public Text tf_count;
+	/// <summary>
+	/// A kind taken before a level that LevelStart's Play activates.
+	/// </summary>
+	public bool chosen;
+
+	/// <summary>
+	/// The button of a kind among panel's children (named booster and the kind's type).
+	/// </summary>
+	public static BoosterItem Find(Transform panel, Booster booster)
+	{
+		BoosterItem item = panel.FindChild("booster" + booster.type).GetComponent<BoosterItem>();
+		item.booster = booster;
+		return item;
+	}
 
 	void Awake()
 	{
@@ -23,6 +39,10 @@ public class BoosterItem : MonoBehaviour
 			BoosterBlocked.Instance.InitInfo(true, booster.levelNeed);
 		else if (booster.count == 0)
 			BoosterOffer.Instance.InitInfo(booster, true);
+		else if (booster.beforeGame)
+			chosen = !chosen;
+		else
+			booster.activate();
 	}
 
 	public void UpdateCount()

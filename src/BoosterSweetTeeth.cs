@@ -1,5 +1,6 @@
 /*
- * The sweet teeth, used during a level. Unlocked at level 7.
+ * The sweet teeth, used during a level: once activated, the next blocker picked is eaten.
+ * Unlocked at level 7.
  */
 public class BoosterSweetTeeth : Booster
 {
@@ -7,5 +8,18 @@ public class BoosterSweetTeeth : Booster
 
 	BoosterSweetTeeth() : base(5, 7, false)
 	{
+	}
+
+	public override void activate()
+	{
+		base.activate();
+		GameEvents.OnBlockerSelected += Use;
+	}
+
+	void Use(Blocker blocker)
+	{
+		GameEvents.OnBlockerSelected -= Use;
+		blocker.Blow();
+		Globals.state = GameState.FALLING;
 	}
 }

@@ -159,11 +159,17 @@ public class Field : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The swap made no line: the pieces go back and no move is used. A piece already gone ends the
-	/// swap where it is.
+	/// The swap made no line: the pieces go back and no move is used, unless the swap booster keeps
+	/// them where they are and the move ends. A piece already gone ends the swap where it is.
 	/// </summary>
 	public void CancelSwapBalls()
 	{
+		if (BoosterSwap.activated)
+		{
+			DeselectBalls();
+			Globals.state = GameState.FALLING;
+			return;
+		}
 		if (selectedBall1 == null || selectedBall2 == null || selectedBall1.destroyed || selectedBall2.destroyed)
 		{
 			DeselectBalls();

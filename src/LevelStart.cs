@@ -4,7 +4,7 @@
  * the dialog and the map and starts the level: the goal, a new field filled from
  * Generator.GenerateField(Level.current.key) by Filler.FillField, and the FieldAnalyzer that
  * watches it. Without lives GetMoreLives opens instead. Its booster menu holds a BoosterItem for
- * each kind taken before a level.
+ * each kind taken before a level; Play activates the chosen ones.
  */
 using UnityEngine.UI;
 
@@ -35,10 +35,7 @@ public class LevelStart : Dialog
 		// The booster menu: a button for each kind taken before a level.
 		foreach (Booster booster in Booster.list)
 			if (booster.beforeGame)
-			{
-				booster.item = transform.FindChild("booster" + booster.type).GetComponent<BoosterItem>();
-				booster.item.booster = booster;
-			}
+				booster.item = BoosterItem.Find(transform, booster);
 
 		GameEvents.OnLocanizationChanged += UpdateLocalization;
 		UpdateLocalization();
@@ -56,8 +53,12 @@ public class LevelStart : Dialog
 		tf_task.text = Localization.t(Level.current.taskType == TaskManager.Type.SCORES ? "task_scores" : "task_collect_items", Level.current.target);
 		tf_moves.text = Localization.t("moves", Level.current.moves);
 		foreach (Booster booster in Booster.list)
+		{
 			if (booster.item != null)
 				booster.item.UpdateCount();
+			if (booster.item2 != null)
+				booster.item2.UpdateCount();
+		}
 		DialogManager.ShowDialog(this);
 		HighScores.Instance.InitInfo();
 	}
@@ -72,6 +73,12 @@ public class LevelStart : Dialog
 			return;
 		}
 		DialogManager.HideDialog(this);
+		foreach (Booster booster in Booster.list)
+			if (booster.beforeGame && booster.item.chosen)
+			{
+				booster.item.chosen = false;
+				booster.activate();
+			}
 		EventAnalysis.flurryController.Events(EventAnalysis._Play_Level, "level", Level.current.id.ToString());
 		TaskManager.Create(Level.current);
 		Globals.inputBlocked = false;

@@ -1,7 +1,7 @@
 /*
  * The in-game panel of the landscape layout: level, moves left, score and what is left of the
- * goal. It shows only while a level is being played on a landscape screen; MainGameVertical is
- * the portrait one.
+ * goal, and a button for each booster kind used during a level. It shows only while a level is
+ * being played on a landscape screen; MainGameVertical is the portrait one.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,6 +28,9 @@ public class MainGame : MonoBehaviour
 	{
 		_instance = this;
 		GameEvents.OnScreenSizeChanged += OnScreenSizeChanged;
+		foreach (Booster booster in Booster.list)
+			if (!booster.beforeGame)
+				booster.item = BoosterItem.Find(transform, booster);
 	}
 
 	protected void Start()

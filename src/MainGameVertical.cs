@@ -19,5 +19,8 @@ public class MainGameVertical : MainGame
 	{
 		_instance = this;
 		GameEvents.OnScreenSizeChanged += OnScreenSizeChanged;
+		foreach (Booster booster in Booster.list)
+			if (!booster.beforeGame)
+				booster.item2 = BoosterItem.Find(transform, booster);
 	}
 }
