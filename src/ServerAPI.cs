@@ -22,7 +22,8 @@ public class ServerAPI
 	}
 
 	/// <summary>
-	/// Adds coins (bought or rewarded) to the server's balance.
+	/// Adds coins (bought or rewarded) to the server's balance; a negative count takes them (a shop
+	/// pack's price).
 	/// </summary>
 	public static void SaveBalance(Action<JSONObject> callback, int coins)
 	{

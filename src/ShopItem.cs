@@ -29,15 +29,60 @@ public class ShopItem : MonoBehaviour
 	void Buy()
 	{
 		SoundControl.playSound("sound_buy");
+		// A logged-in player's coins are kept on the server: synced first, then paid there.
+		if (Main.user.lastLoginId != string.Empty)
+		{
+			buttonBuy.interactable = false;
+			Http.OnFail += OnFail;
+			ServerAPI.SyncCoin((json) =>
+			{
+				ServerData.StartGame(json);
+				Pay();
+			});
+		}
+		else
+		{
+			Pay();
+		}
+	}
+
+	void Pay()
+	{
 		if (Main.user.coins < group.cost)
 		{
+			OnFail();
 			Bank.Instance.InitInfo();
 			return;
 		}
+		if (Main.user.lastLoginId != string.Empty)
+		{
+			// A pack has no goods id of its own: the balance after the price is saved.
+			ServerAPI.SaveBalance((json) =>
+			{
+				OnFail();
+				ServerData.StartGame(json);
+				Grant();
+			}, -group.cost);
+			return;
+		}
 		Main.user.coins -= group.cost;
+		Grant();
+	}
+
+	void Grant()
+	{
 		foreach (Booster booster in group.boosters)
 			booster.count += group.count;
 		LocalStorage.Save();
 		BoosterBought.Instance.InitInfo(group.boosters, group);
+	}
+
+	/// <summary>
+	/// Gives the buy button back once the server answered or failed.
+	/// </summary>
+	void OnFail()
+	{
+		buttonBuy.interactable = true;
+		Http.OnFail -= OnFail;
 	}
 }

@@ -115,6 +115,23 @@ public class SocialTest : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void ALoggedInPlayersShopPackIsPaidOnTheServer()
+	{
+		Connect();
+		Do("click StatusBar/buttonShop");
+		string screen = Do("click Shop/popupBG/item3/buttonBuy") + Do("wait 0.1");
+		Assert.Contains("Game server: save_balance 100001 -> 200", screen);
+		Assert.Equal(2123456789 - 450, (int)GameServerStandIn.Player("100001")["coins"]);
+		Assert.Equal(new[] { 0, 5, 0, 5, 0, 0, 5 }, Main.user.boostersData.Take(7));
+		Assert.Contains("BoosterBought/tf_hint = \"5 lollipops, 5 bombs and 5 special pieces\"", screen);
+		Do("click BoosterBought/buttonContinue");
+		GameServerStandIn.Stop();
+		Assert.Contains("[Shop/popupBG/item3/buttonBuy]\n", Do("click Shop/popupBG/item3/buttonBuy"));
+		Assert.Equal(5, BoosterBomb.instance.count);
+		Assert.Null(Http.OnFail);
+	}
+
+	[Fact]
 	public void CancelledConnectAtALevelEndLeavesThePromptUsable()
 	{
 		Do("click Welcome/btnPlayVerical");
