@@ -70,11 +70,15 @@ public class Booster
 	}
 
 	/// <summary>
-	/// Saves the stock after it changed.
+	/// Saves the stock after it changed and shows it on the kind's buttons.
 	/// </summary>
 	public void UpdateCount()
 	{
 		LocalStorage.Save();
+		if (item != null)
+			item.UpdateCount();
+		if (item2 != null)
+			item2.UpdateCount();
 	}
 
 	/// <summary>

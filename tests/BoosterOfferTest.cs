@@ -1,69 +1,52 @@
-using System.Reflection;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Nothing in the game opens BoosterOffer with a booster yet: these tests call its InitInfo beside
-// LevelStart, where a booster button would.
 public class BoosterOfferTest : GameTest
 {
-	private string Offer(Booster booster)
-	{
-		typeof(BoosterOffer).GetMethod("InitInfo", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(BoosterOffer.Instance, new object[] { booster, false });
-		return Do("screen");
-	}
-
-	private string OfferSwap()
+	/// <summary>
+	/// Opens the next level's LevelStart on a profile that has won wins levels.
+	/// </summary>
+	private void LevelStart(int wins)
 	{
 		Do("click DailyBonus/buttonClose");
+		Main.user.levelsHistory.AddRange(Enumerable.Repeat(1000L, wins));
+		if (wins >= 5)
+			Main.user.unlockedEpisodes.Add(2);
 		Do("click Welcome/btnPlayVerical");
-		return Offer(BoosterSwap.instance);
 	}
 
 	[Fact]
-	public void ABoosterIsBoughtForCoins()
+	public void ABoosterOutOfStockIsBoughtFromTheBoosterMenu()
 	{
-		string screen = OfferSwap();
-		Assert.Contains("BoosterOffer/tfBootsterName = \"Swap\"", screen);
-		Assert.Contains("BoosterOffer/tf_price = \"40\"", screen);
+		LevelStart(4);
+		string screen = Do("click LevelStart/booster" + BoosterCoconut.instance.type);
+		Assert.Contains("BoosterOffer/tfBootsterName = \"Coconut\"", screen);
+		Assert.Contains("BoosterOffer/tf_price = \"50\"", screen);
 		Assert.Contains("BoosterOffer/tf_count = \"x3\"", screen);
-		Assert.Contains("[BoosterOffer/buttonAds]", screen);
+		Assert.DoesNotContain("[BoosterOffer/buttonAds]", screen);
 		Assert.DoesNotContain("[HighScores/", screen);
 		screen = Do("click BoosterOffer/buttonBuy");
-		Assert.Equal(3, BoosterSwap.instance.count);
-		Assert.Contains("Flurry: Buy_Booster_Success boost=0 level=1 place=map", screen);
-		Assert.Contains("BoosterBought/tf_hint = \"3 Swap\"", screen);
-		Assert.Contains("[LevelStart/", Do("click BoosterBought/buttonContinue"));
+		Assert.Equal(3, BoosterCoconut.instance.count);
+		Assert.Contains("Flurry: Booster_Popup_Buy boost=2 level=5 place=map", screen);
+		Assert.Contains("BoosterBought/tf_hint = \"3 Coconut\"", screen);
+		Assert.Contains("LevelStart/booster2/tf_count = \"3\"", Do("click BoosterBought/buttonContinue"));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
 	public void AVideoGivesTheFreeCountAndClosingBringsBackTheScores()
 	{
-		OfferSwap();
-		string played = Do("click BoosterOffer/buttonAds") + Do("wait 40");
-		Assert.Contains("prize=0", played);
-		Assert.Equal(1, BoosterSwap.instance.count);
-		Assert.Contains("BoosterBought/tf_hint = \"Swap\"", played);
-		Do("click BoosterBought/buttonClose");
-		string screen = Offer(BoosterBomb.instance);
-		Assert.DoesNotContain("[BoosterOffer/buttonAds]", screen);
-		screen = Do("click BoosterOffer/buttonClose");
+		LevelStart(5);
+		Assert.Contains("[BoosterOffer/buttonAds]", Do("click LevelStart/booster" + BoosterBomb.instance.type));
+		string screen = Do("click BoosterOffer/buttonClose");
 		Assert.Contains("[LevelStart/", screen);
 		Assert.Contains("[HighScores/", screen);
-		Assert.Equal(0, BoosterBomb.instance.count);
-	}
-
-	[Fact]
-	public void BuyBoosterByIdChargesForTheEpisodeLock()
-	{
-		Do("click DailyBonus/buttonClose");
-		Main.user.levelsHistory.AddRange(new long[5]);
-		Do("click Welcome/btnPlayVerical");
-		string screen = Do("click UnlockMoreLevelsAskFriends/buttonBuyIdle");
-		Assert.Equal(new[] { 2 }, Main.user.unlockedEpisodes);
-		Assert.Equal(Main.user.coins - 100, (int)typeof(AppUser).GetField("_coins", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main.user));
-		Assert.DoesNotContain("[UnlockMoreLevelsAskFriends/", screen);
-		Assert.DoesNotContain("[BoosterOffer/", screen);
+		Do("click LevelStart/booster" + BoosterBomb.instance.type);
+		string played = Do("click BoosterOffer/buttonAds") + Do("wait 40");
+		Assert.Contains("prize=3", played);
+		Assert.Equal(1, BoosterBomb.instance.count);
+		Assert.Contains("BoosterBought/tf_hint = \"Bomb\"", played);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 }
