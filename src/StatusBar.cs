@@ -260,6 +260,7 @@ public class StatusBar : MonoBehaviour
 		isGameStarted = false;
 		MainGame.Instance.OnScreenSizeChanged ();
 		MainGameVertical.Instance.OnScreenSizeChanged ();
+		EventAnalysis.MainMenu ();
 	}
 
 	public void UpdateLocalization ()

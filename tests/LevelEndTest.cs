@@ -18,11 +18,13 @@ public class LevelEndTest : PlayTest
 		Assert.Equal(new long[] { 0, Scores.total }, Main.user.levelsHistory);
 		Assert.Contains("Flurry: Level_Win level=2 scores=" + Scores.total, output.ToString());
 		Assert.Contains("BoosterUnlocked/tf_booster_name = \"Lollipop\"", Do("screen"));
+		Assert.Equal(3, BoosterLolipop.instance.count);
 		Assert.Contains("[RateUsWindow/Later]", Do("click BoosterUnlocked/buttonContinue"));
 		Assert.Contains("LevelCompleted/tf_score = \"Score: " + Scores.total + "\"", Do("click RateUsWindow/Later"));
 		string map = Do("click LevelCompleted/buttonContinue");
 		Assert.Contains("[Map/level3]", map);
 		Assert.Contains("[StatusBar/", map);
+		Assert.Single(map.Split('\n'), line => line == "Flurry: main_menu");
 		Assert.True(Globals.field == null);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
