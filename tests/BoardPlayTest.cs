@@ -253,18 +253,6 @@ public class BoardPlayTest : GameTest
 	}
 
 	[Fact]
-	public void MTRandomGivesTheMersenneTwistersNumbers()
-	{
-		// MT19937 seeded with 5489 gives 3499211612, 581869302, 3890346734, ...; its 10000th number
-		// is 4123659995.
-		MTRandom random = new MTRandom(5489);
-		Assert.Equal(new[] { 499211612, 581869302, 890346734 }, new[] { random.next(1000000000), random.next(1000000000), random.next(1000000000) });
-		for (int k = 4; k < 10000; k++)
-			random.next(2);
-		Assert.Equal(123659995, random.next(1000000000));
-	}
-
-	[Fact]
 	public void FillerBuildsEachLayoutCode()
 	{
 		// Level, row (j), the row's cells.

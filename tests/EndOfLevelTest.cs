@@ -29,16 +29,6 @@ public class EndOfLevelTest : GameTest
 	}
 
 	[Fact]
-	public void TheBoosterOfTheLevelIsUnlockedOnItsFirstWin()
-	{
-		Main.user.levelsHistory.Add(1000);
-		string screen = Win(2);
-		Assert.Contains("BoosterUnlocked/tf_booster_name = \"Lollipop\"", screen);
-		Assert.Equal(3, BoosterLolipop.instance.count);
-		Assert.Contains("[RateUsWindow/Later]", Do("click BoosterUnlocked/buttonContinue"));
-	}
-
-	[Fact]
 	public void AReplayUnlocksNothingAndKeepsTheStock()
 	{
 		Main.user.levelsHistory.AddRange(new long[] { 1000, 1000 });

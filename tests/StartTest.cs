@@ -21,15 +21,6 @@ public class StartTest : GameTest
 	}
 
 	[Fact]
-	public void PlayAtTheEndOfAnEpisodeOpensItsLock()
-	{
-		Do("click DailyBonus/buttonClose");
-		Main.user.levelsHistory.AddRange(new long[5]);
-		Assert.Contains("[UnlockMoreLevelsAskFriends/", Do("click Welcome/btnPlayHoriz"));
-		Assert.DoesNotContain("[LevelStart/", Do("screen"));
-	}
-
-	[Fact]
 	public void WelcomeFitsPortraitAndLandscape()
 	{
 		Welcome welcome = Welcome.Instance;

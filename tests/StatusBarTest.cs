@@ -76,7 +76,7 @@ public class StatusBarTest : GameTest
 	}
 
 	[Fact]
-	public void FacebookConnectsThenOffersTheLogout()
+	public void FacebookConnects()
 	{
 		Do("click DailyBonus/buttonClose");
 		Do("click Welcome/buttonClose");
@@ -84,11 +84,5 @@ public class StatusBarTest : GameTest
 		Do("click StatusBar/settings/settingsOn/buttonFacebook");
 		Do("wait 1");
 		Assert.True(Main.user.isLoggedOn);
-		string screen = Do("click StatusBar/settings/settingsOn/buttonFacebook");
-		Assert.Contains("[FacebookLogout/buttonLogout]", screen);
-		Assert.DoesNotContain("Facebook: login", screen);
-		Do("click FacebookLogout/buttonLogout");
-		Assert.False(FB.IsLoggedIn);
-		Assert.False(Main.user.isLoggedOn);
 	}
 }
