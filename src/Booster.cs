@@ -76,7 +76,7 @@ public class Booster
 	}
 
 	/// <summary>
-	/// Saves the stock after it changed.
+	/// Saves the stock after it changed and shows it on the kind's buttons.
 	/// </summary>
 	public void UpdateCount()
 	{
