@@ -188,7 +188,8 @@ public class Field : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Blows the balls in the marked cells, except pieces made in this check, and clears the marks.
+	/// Blows the balls in the marked cells, except pieces made in this check, and clears the marks;
+	/// a settled board whose only finds waited for the wrapped blasts checks again without the wait.
 	/// </summary>
 	public void RemoveBalls()
 	{
@@ -213,6 +214,13 @@ public class Field : MonoBehaviour
 		if (blown && Globals.state != GameState.BUSY)
 		{
 			Globals.state = GameState.FALLING;
+		}
+		else if (!blown && Globals.state == GameState.IDLE && BallWrapped.isActivatedOne)
+		{
+			// The settled board found only colour bombs waiting for the wrapped blasts, which are
+			// over: they go off now, within the move.
+			BallWrapped.isActivatedOne = false;
+			FieldChecker.checkThreeInLine(false);
 		}
 	}
 

@@ -162,6 +162,18 @@ public class BoardEffectsTest : PlayTest
 	}
 
 	[Fact]
+	public void AColourBombWaitingForAWrappedBlastGoesOffAndItsMoveEndsTheLevel()
+	{
+		Play(1);
+		Do("tap 2 4 alt shift");
+		Ball bomb = At(2, 4);
+		Do("tap 6 4 ctrl");
+		Pair(4, 4, "ctrl alt", "ctrl alt");
+		Until(() => Gone(bomb) && Globals.gameEndingStarted, 60);
+		Assert.Contains("Flurry: Level_Win level=1", output.ToString());
+	}
+
+	[Fact]
 	public void ABlownFishSendsThreeCandiesThatBlowPiecesOnGlassFirst()
 	{
 		Play(2);
