@@ -226,7 +226,7 @@ public class Runner
 	public static string Board()
 	{
 		StringBuilder sb = new StringBuilder();
-		if (Globals.field == null || Globals.field.cells == null || Globals.field.cells.Count < GameConfig.FIELD_SIZE)
+		if (Globals.field == null || Globals.field.cells == null || Globals.field.cells.Count < GameConfig.FIELD_SIZE || Globals.field.cells.Any(column => column.Count < GameConfig.FIELD_SIZE))
 			return "no board\n";
 		for (int j = GameConfig.FIELD_SIZE - 1; j >= 0; j--)
 		{
