@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -50,6 +51,8 @@ namespace UnityEngine
 	{
 		internal List<Component> comps = new List<Component>();
 		internal bool blank, asset, active = true;
+		/// <summary>The serialized field that Fill made this blank child for.</summary>
+		internal FieldInfo filledFor;
 		readonly Transform _transform;
 
 		public GameObject(string name)

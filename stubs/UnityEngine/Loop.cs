@@ -157,6 +157,7 @@ namespace UnityEngine
 					{
 						b.awoke = true;
 						Lifecycle(b, "Awake");
+						DropUnusedBlanks(b);
 						act = g.activeInHierarchy && !b.dead;
 					}
 					if (act && b.enabled && !b.enabledState)
@@ -324,22 +325,44 @@ namespace UnityEngine
 					// A null array gets 16 entries; an array the code sized gets its empty entries filled.
 					Array a = (Array)f.GetValue(c) ?? Array.CreateInstance(ft.GetElementType(), 16);
 					for (int i = 0; i < a.Length; i++)
-						if (a.GetValue(i) == null) a.SetValue(Blank(c, ft.GetElementType(), f.Name + i), i);
+						if (a.GetValue(i) == null) a.SetValue(Blank(c, ft.GetElementType(), f, f.Name + i), i);
 					f.SetValue(c, a);
 				}
 				else if (Fillable(ft))
-					f.SetValue(c, Blank(c, ft, f.Name));
+					f.SetValue(c, Blank(c, ft, f, f.Name));
 			}
 		}
 
-		static object Blank(Component owner, Type t, string name)
+		/// <summary>Destroys the blank children that Fill made for c's fields and that its Awake
+		/// pointed elsewhere.</summary>
+		static void DropUnusedBlanks(Component c)
+		{
+			foreach (Transform t in c.transform)
+				if (t.go.filledFor != null && t.go.filledFor.DeclaringType.IsInstanceOfType(c) && !PointsAt(t.go.filledFor.GetValue(c), t.go))
+					Object.Destroy(t.go);
+		}
+
+		static bool PointsAt(object value, GameObject g)
+		{
+			if (value is Array)
+			{
+				foreach (object v in (Array)value)
+					if (PointsAt(v, g)) return true;
+				return false;
+			}
+			return value is GameObject ? (GameObject)value == g : value is Component && ((Component)value).go == g;
+		}
+
+		static object Blank(Component owner, Type t, FieldInfo field, string name)
 		{
 			if (t == typeof(TextAsset))
 				return Resources.File(owner.GetType().Name + "/" + name);
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Asset(t, name);
 			if (typeof(Transform).IsAssignableFrom(t) || t == typeof(Animator) || t == typeof(SpriteRenderer))
 				return owner.go.GetComponent(t) ?? owner.go.AddComponent(t);
+			int count = owner.transform.children.Count;
 			GameObject child = owner.transform.Find(name).go;
+			if (owner.transform.children.Count > count) child.filledFor = field;
 			if (t == typeof(GameObject)) return child;
 			return child.GetComponent(t) ?? child.AddComponent(t);
 		}
@@ -366,7 +389,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			GameObject g = new GameObject(src.m_Name) { blank = src.blank, active = src.active };
+			GameObject g = new GameObject(src.m_Name) { blank = src.blank, active = src.active, filledFor = src.filledFor };
 			RectTransform st = (RectTransform)src.transform, gt = (RectTransform)g.transform;
 			gt.lp = st.lp;
 			gt.lr = st.lr;
