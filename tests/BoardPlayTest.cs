@@ -84,8 +84,8 @@ public class BoardPlayTest : GameTest
 		Assert.NotNull(Globals.field.GetComponent<FieldAnalyzer>());
 		Assert.Equal(".c. sn. s.. s.. .l. s.. s.. sn. .c.", Row(0));
 		Assert.Equal("s.. s.1 s.. s.. s.. s.. s.. s.1 s..", Row(1));
-		Assert.Equal("s.. .o. s.. s.. s.. s.. s.. .o. s..", Row(4));
-		Assert.Equal("s.1 s.. s.. s.2 t.. s.2 s.. s.. s.1", Row(5));
+		Assert.Equal("s.. .o. s.. s.. t.. s.. s.. .o. s..", Row(4));
+		Assert.Equal("s.1 s.. s.. s.2 s.. s.2 s.. s.. s.1", Row(5));
 		Assert.Equal("s.. m.. s.. s.. s.. s.. s.. m.. s..", Row(7));
 		Assert.Same(Cell.GetCell(1, 5).teleport, Cell.GetCell(1, 3).teleport.pair);
 		Assert.True(Cell.GetCell(4, 8).isCreationCell);
