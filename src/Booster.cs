@@ -81,6 +81,14 @@ public class Booster
 	public void UpdateCount()
 	{
 		LocalStorage.Save();
+		ShowCount();
+	}
+
+	/// <summary>
+	/// Shows the stock on the kind's buttons.
+	/// </summary>
+	public void ShowCount()
+	{
 		if (item != null)
 			item.UpdateCount();
 		if (item2 != null)

@@ -53,12 +53,7 @@ public class LevelStart : Dialog
 		tf_task.text = Localization.t(Level.current.taskType == TaskManager.Type.SCORES ? "task_scores" : "task_collect_items", Level.current.target);
 		tf_moves.text = Localization.t("moves", Level.current.moves);
 		foreach (Booster booster in Booster.list)
-		{
-			if (booster.item != null)
-				booster.item.UpdateCount();
-			if (booster.item2 != null)
-				booster.item2.UpdateCount();
-		}
+			booster.ShowCount();
 		DialogManager.ShowDialog(this);
 		HighScores.Instance.InitInfo();
 	}
