@@ -256,7 +256,8 @@ public class BallCoconut : Ball
     /// Starts the run once per move end. Self-blown and plain-partner runs convert 3 cells and do
     /// not wrap. Coconut and bomb partners run FIELD_SIZE cells with wrapping, and a wrapped
     /// partner does the same but produces wrapped pieces. A striped partner converts 3 cells with
-    /// wrapping. A bomb partner starts only once no bomb spalls are in flight.
+    /// wrapping. A bomb partner starts only once no bomb spalls are in flight; until then the guard
+    /// stays down, so the next move end tries again.
     /// </summary>
     private void CombinationContinue()
     {
@@ -278,6 +279,11 @@ public class BallCoconut : Ball
                     if (BallBomb.spallsCount <= 0)
                     {
 						moveCoconut(GameConfig.FIELD_SIZE, ballOffset, true, Ball.Type.STRIPPED);
+                    }
+                    else
+                    {
+                        // No run started: a later move end starts it.
+                        combinationContinued = false;
                     }
                     break;
                 case Ball.Type.STRIPPED:

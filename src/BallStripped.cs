@@ -60,6 +60,7 @@ class BallStripped : Ball
 		{
 		    blowed = true;
 		    var licoriceLock = false;
+		    var sweptItself = false;
             SoundControl.playSound("sound_explosion_stripes");
 		    int count = GameConfig.FIELD_SIZE;
 		    for (var pos = 0; pos < count; pos ++)
@@ -72,7 +73,7 @@ class BallStripped : Ball
 		        // The sweep runs from the piece's own coordinate down to 0, then from own+1 to the
 		        // end; with FIELD_SIZE 9 and x 4 that is 4,3,2,1,0,5,6,7,8. pos 0 reaches the
 		        // piece's own cell, and its nested Blow skips the sweep because blowed is already
-		        // set.
+		        // set and plays the effect, which this call then does not play again.
 		        var currentPosition = horizontal ? (int)this.position.x : (int)this.position.y;
 		        
 		        if (pos <= currentPosition)
@@ -116,6 +117,7 @@ class BallStripped : Ball
 		            }
 		            ball.blower = Type.STRIPPED;
 		            ball.playBlowAnimation = false;
+		            sweptItself = sweptItself || ball == this;
                     ball.Blow();
 		        }
 		        else if (blocker != null)
@@ -124,6 +126,7 @@ class BallStripped : Ball
 		            blocker.Blow();
 		        }
 		    }
+		    if (sweptItself) return;
         }
 
         // The effect plays even when the piece was already blown, rotated 90 degrees for a column.
@@ -195,23 +198,23 @@ class BallStripped : Ball
 				    else if (combinations[i][index].type == Type.STRIPPED)
 				    {
 				        // A striped ball whose stripe runs along the match line hands the role to
-				        // its inner neighbor (index 1 to 2, 2 to 1). Otherwise, and for other
-				        // special types, the far end is used (1 to 3, 2 to 0).
+				        // its inner neighbor (0 to 1, 1 to 2, 2 to 1, 3 to 2). Otherwise, and for
+				        // other special types, the far end is used (0 and 1 to 3, 2 and 3 to 0).
 				        if (combinations[i][index].horizontal == !combinations[i][index].inVerticalLine)
 				        {
-                            if (index == 1)
-                                changedBall = combinations[i][2];
-                            else if (index == 2)
-                                changedBall = combinations[i][1];
+                            if (index < 2)
+                                changedBall = combinations[i][index + 1];
+                            else
+                                changedBall = combinations[i][index - 1];
                         }
-                        else if (index == 1)
+                        else if (index < 2)
                             changedBall = combinations[i][3];
-                        else if (index == 2)
+                        else
                             changedBall = combinations[i][0];
                     }
-                    else if (index == 1)
+                    else if (index < 2)
                         changedBall = combinations[i][3];
-                    else if (index == 2)
+                    else
                         changedBall = combinations[i][0];
                 }
                 else

@@ -253,6 +253,7 @@ public class BallWrapped : Ball
 
     public void CombinationFinish()
     {
+        GameEvents.OnAllBallsFelldown -= CombinationFinish;
         combinationBlowAnimationPlaying = false;
     }
 
@@ -306,7 +307,7 @@ public class BallWrapped : Ball
         }
         FieldChecker.checkThreeInLine(false, false, true);
         // After the column sweep, NextBlow is swapped for CombinationFinish, so the next fall
-        // clears combinationBlowAnimationPlaying.
+        // clears combinationBlowAnimationPlaying once.
         if (vertical)
         {
             GameEvents.OnAllBallsFelldown -= this.NextBlow;

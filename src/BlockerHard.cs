@@ -47,7 +47,8 @@ public class BlockerHard : Blocker
 	public override void Blow ()
 	{
 		// For example, state 2 becomes 1 and plays stateAnimation[1], while state 1 becomes 0,
-		// which scores and removes the blocker.
+		// which scores and removes the blocker; a blocker already at 0 takes no further blow.
+		if (state == 0) return;
 		state--;
 		SoundControl.playSound ("sound_glass_destroyed");
 		if (state > 0)

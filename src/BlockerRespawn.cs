@@ -67,10 +67,11 @@ internal class BlockerRespawn : Blocker
 
 	/// <summary>
 	/// Does not destroy the object: it frees the cell, scores 20 and triggers Blowing, and
-	/// OnBlowAnimationEnd destroys it later.
+	/// OnBlowAnimationEnd destroys it later. A blocker already blown takes no further blow.
 	/// </summary>
 	public override void Blow ()
 	{
+		if (this.removed) return;
 		this.removed = true;
 		respawnRemoved = true;
 		Scores.ShowScore (20,true,false,this,null, true);

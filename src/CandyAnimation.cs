@@ -21,8 +21,7 @@ public class CandyAnimation : FieldObject
 	/// </summary>
 	public static int activeCandies = 0;
 	/// <summary>
-	/// Added to in Initialize; a cell leaves the list only when the candy that brings activeCandies
-	/// to zero removes its own cell.
+	/// Added to in Initialize; each candy removes its own cell when it lands.
 	/// </summary>
 	public static List<Cell> busyCells = new List<Cell>();
 	public Ball.Type type;
@@ -186,8 +185,9 @@ public class CandyAnimation : FieldObject
 					}
 					isEffectApplied = true;
 					// Only the blocker branch clears animationPlaying for a bomb, because the
-					// finishing block below skips BOMB.
-					BallFish.animationPlaying = false;
+					// finishing block below skips BOMB; the last candy in flight clears it.
+					if (activeCandies == 1)
+						BallFish.animationPlaying = false;
 				}
 				break;
 			}
@@ -198,13 +198,12 @@ public class CandyAnimation : FieldObject
 			if (isEffectApplied)
 			{
 				activeCandies--;
+				if (busyCells.Contains (cell))
+				{
+					busyCells.Remove (cell);
+				}
 				if (activeCandies == 0)
 				{
-					if (busyCells.Contains (cell))
-					{
-						busyCells.Remove (cell);
-					}
-
 					if (type != Ball.Type.BOMB)
 					{
 						BallFish.animationPlaying = false;
@@ -252,7 +251,7 @@ public class CandyAnimation : FieldObject
 		}
 
 		// When the target has no glass or is already claimed, and the first blowable ball has
-		// glass, the target becomes the first blowable ball whose cell is already in busyCells.
+		// glass, the target becomes the first blowable ball whose cell is not yet in busyCells.
 		if (Cell.GetGlass (target.position) == null || busyCells.Contains (target))
 		{
 			var balls = BallFish.getBlowableBalls (-1, false);
@@ -264,7 +263,7 @@ public class CandyAnimation : FieldObject
 					for (var j = 0; j < balls.Count; j++)
 					{
 						var cellb = Cell.GetCell (balls [j].position);
-						if (busyCells.Contains (cellb))
+						if (!busyCells.Contains (cellb))
 						{
 							target = cellb;
 							break;

@@ -406,7 +406,7 @@ public class FieldAnalyzer : MonoBehaviour
     /// <summary>
     /// Ends the shuffle by putting balls back to z 0 and returning to IDLE. It then resolves any
     /// lines the shuffle created and searches for a move again, which shuffles once more if there
-    /// is still none.
+    /// is still none; the pending search is cancelled first, so one search chain goes on.
     /// </summary>
     public void NoMovesFinish()
     {
@@ -424,6 +424,7 @@ public class FieldAnalyzer : MonoBehaviour
         shuffeling = false;
         Globals.state = GameState.IDLE;
         FieldChecker.checkThreeInLine(false);
+        SimpleTimer.RemoveTimer(timer);
         checkPossibleMoves();
     }
     /// <summary>

@@ -76,8 +76,11 @@ public class Filler : MonoBehaviour
 					case "I":
 					case "H":
 					case "S":
-						UnityEngine.Object.Destroy(ball.gameObject);
-						ball = null;
+						if (ball != null)
+						{
+							UnityEngine.Object.Destroy(ball.gameObject);
+							ball = null;
+						}
 						blocker = BlockerWhole.Create(i, j, -1);
 						cell.isWhole = true;
 						// Only "I" gaps stay non-blocking, which the second pass needs before it

@@ -110,6 +110,8 @@ public class BoardEffectsTest : PlayTest
 		Assert.Equal(Shape((i, j) => j >= 3 && j <= 5), Cleared(before));
 		Until(() => Gone(before[5 * 9]));
 		Assert.Equal(Shape((i, j) => j >= 3 && j <= 5 || i >= 4 && i <= 6), Cleared(before));
+		Until(() => !BallWrapped.combinationBlowAnimationPlaying);
+		Assert.DoesNotContain(GameEvents.OnAllBallsFelldown.GetInvocationList(), handler => handler.Target is Ball ball && ball.destroyed);
 	}
 
 	[Fact]
@@ -186,6 +188,14 @@ public class BoardEffectsTest : PlayTest
 		Assert.All(hit, ball => Assert.True(Gone(ball) && onGlass.Contains(ball.position)));
 		Do("wait 1");
 		Assert.Equal(3, hit.Count);
+		Assert.Empty(CandyAnimation.busyCells);
+		// With glass under two pieces only, the third candy takes a free cell of its own.
+		Settle();
+		Balls().Select(b => Cell.GetCell(b.position)).Where(c => c.glass != null).Skip(2).ToList().ForEach(c => c.glass = null);
+		Do("tap 4 8 ctrl shift");
+		At(4, 8).Blow();
+		Until(() => hit.Count == 6);
+		Assert.Equal(3, hit.Skip(3).Select(ball => ball.position).Distinct().Count());
 	}
 
 	[Fact]

@@ -5,6 +5,7 @@
  */
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -196,6 +197,16 @@ public class BoardPlayTest : GameTest
 			Assert.Equal(scores[k], Scores.total - total);
 			Settle();
 		}
+		// A striped piece swapped in at the end of a four, its stripes across the line: the far end
+		// becomes the new striped piece.
+		Paint(0, 2, 4, 1, 2, 4, 2, 2, 4, 3, 3, 4);
+		Do("tap 3 3 ctrl alt");
+		Cell.GetBall(3, 3).horizontal = false;
+		Ball far = Cell.GetBall(0, 2);
+		Do("drag 3 3 bottom");
+		Settle();
+		Assert.True(far.destroyed);
+		Assert.Equal(Ball.Type.STRIPPED, Cell.GetBall(0, 2).type);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
@@ -213,6 +224,8 @@ public class BoardPlayTest : GameTest
 		Assert.Equal(GameState.SHUFFELING, Globals.state);
 		PlayerLoop.Run(3f);
 		Settle();
+		FieldInfo action = typeof(SimpleTimer).GetField("action", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.Single(GameObject.SceneObjects(), g => g.GetComponentInSelf<SimpleTimer>() != null && ((System.Action)action.GetValue(g.GetComponentInSelf<SimpleTimer>())).Method.Name == "checkPossibleMoves");
 		PlayerLoop.Run(3.1f);
 		Assert.NotEmpty(analyzer.hintingBalls);
 		Assert.Empty(PlayerLoop.exceptions);
@@ -273,6 +286,9 @@ public class BoardPlayTest : GameTest
 		{
 			Level.current = Level.Load(int.Parse(level.Key));
 			Globals.field = Field.Create();
+			// An emptying code before a gap's.
+			if (level.Key == "3")
+				Level.current.levelMap[0][0] = new[] { "e", "H" };
 			System.Collections.IEnumerator fill = Filler.FillField(Generator.GenerateField(Level.current.key));
 			while (fill.MoveNext())
 			{
