@@ -167,11 +167,12 @@ public class AppUser {
     public void setLivesFromLocalStorage(int livesFromStorage)
     {
         _lives = livesFromStorage;
-        // The 2-second slack lets a period that is within 2 seconds of completion count as done.
+        // The 2-second slack lets a period that is within 2 seconds of completion count as done;
+        // the clock keeps what is left over with the same slack, so that period is not counted again.
         int res = ((Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME);
         if (res != 0)
         {           
-            lastLifeAddedTime = Main.GetUnixTime() - (Main.GetUnixTime() - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME;                       
+            lastLifeAddedTime = Main.GetUnixTime() - (Main.GetUnixTime() + 2 - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME;                       
         }
         // Because lastLifeAddedTime now keeps only the remainder, the setter's own catch-up adds
         // nothing more.

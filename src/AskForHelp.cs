@@ -198,6 +198,7 @@ public class AskForHelp : Dialog
 	public override void DestroyDialog ()
 	{
 		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnChangeUser -= ChangeUser;
 		_instance = null;
 		base.DestroyDialog();
 	}

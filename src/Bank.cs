@@ -213,7 +213,7 @@ public class Bank : Dialog
 	{
 		Main.user.coins += bankItems [i - index].value;
 		Debug.Log (bankItems [i - index].value + " coins bought successfully");
-		coinsBought.Show (i - index);
+		coinsBought.Show (bankItems [i - index].id - 1);
 	}
 	else 
 	{
@@ -224,7 +224,7 @@ public class Bank : Dialog
 			ServerAPI.SaveBalance(delegate(JSONObject json) {
 				if(ServerData.BuyItemRespond(json)) {
 					Debug.Log (bankItems [i - index].value + " coins bought successfully");
-					coinsBought.Show (i - index);
+					coinsBought.Show (bankItems [i - index].id - 1);
 				}
 			}, bankItems [i - index].value);
 		}
@@ -249,6 +249,7 @@ public class Bank : Dialog
 	public override void DestroyDialog ()
 	{
 		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.ChangePay -= DesableFreeAds;
 		buttonClose.onClick.RemoveListener(CloseBank);
 		_instance = null;
 		base.DestroyDialog();

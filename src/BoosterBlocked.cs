@@ -12,6 +12,9 @@ public class BoosterBlocked : MonoBehaviour
 	public Button buttonClose;
 	public Text tf_title;
 
+	private bool locked;
+	private int levelID;
+
 	public static BoosterBlocked Instance 
 	{
 		get
@@ -40,8 +43,15 @@ public class BoosterBlocked : MonoBehaviour
 
 	}
 
+	void OnDestroy ()
+	{
+		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+	}
+
 	public void InitInfo(bool locked, int levelID)
 	{
+		this.locked = locked;
+		this.levelID = levelID;
 		if (locked) 
 		{
 			tf_hint.text = Localization.t ("boosterBlocked_hint_locked", levelID);
@@ -55,6 +65,6 @@ public class BoosterBlocked : MonoBehaviour
 	public void UpdateLocalization()
 	{
 		tf_title.text = Localization.t ("boosterBlocked_title");
-		tf_hint.text = Localization.t ("boosterBlocked_hint");
+		tf_hint.text = locked ? Localization.t ("boosterBlocked_hint_locked", levelID) : Localization.t ("boosterBlocked_hint");
 	}
 }

@@ -152,19 +152,18 @@ public class BoosterHelp : Dialog
 
     void Pay()
     {
-        // Runs after any sync in Buy, so the check uses the latest balance; coins are deducted
-        // locally before any server call.
+        // Runs after any sync in Buy, so the check uses the latest balance.
         if (Main.user.coins >= ShopGoods.GetItemPrice(booster.id))
         {
-            Main.user.coins -= ShopGoods.GetItemPrice(booster.id);
-            // Facebook login or a stored login id sends the purchase to the server; otherwise it
-            // is granted offline at once.
+            // Facebook login or a stored login id sends the purchase to the server, which takes
+            // the price and answers the balance; otherwise it is paid and granted offline at once.
             if (FB.IsLoggedIn || Main.user.lastLoginId != string.Empty)
             {
                 BuyBoosters();
             }
             else
             {
+                Main.user.coins -= ShopGoods.GetItemPrice(booster.id);
                 BuyBoosterRespond();
             }
         }
@@ -182,9 +181,12 @@ public class BoosterHelp : Dialog
         ServerAPI.BuyItems((json) =>
         {
             Http.OnFail -= OnFail;
-            // Stock is added only when ServerData accepts the response.
+            // Stock is added only when ServerData accepts the response; a refused one gives the
+            // button back.
             if (ServerData.BuyItemRespond(json))
                 BuyBoosterRespond();
+            else
+                OnFail();
         }, ShopGoods.GetItemById(booster.id).id);
     }
 

@@ -2,9 +2,9 @@
  * Shows a given booster with its hint, price and pack size, and sells it for coins or, to
  * non-paying players, gives the free amount after a video ad. InitInfo fills the view and
  * remembers whether HighScores had to be hidden, so Close can bring it back. BuyBooster syncs
- * coins when logged in, then Pay deducts the price and either confirms with the server or grants
- * locally. BuyBoosterById is a separate path that charges for a shop id, hides the dialog and
- * reports through caller-supplied callbacks instead of adding stock here.
+ * coins when logged in, then Pay checks the price and either has the server take it or deducts it
+ * and grants locally. BuyBoosterById is a separate path that charges for a shop id, hides the
+ * dialog and reports through caller-supplied callbacks instead of adding stock here.
  */
 using System;
 using UnityEngine;
@@ -148,8 +148,10 @@ public class BoosterOffer : Dialog
 
     public void BuyBooster()
     {
-        // Disabled until success or failure to block double purchases.
+        // Disabled until success or failure to block double purchases; a failure callback of an
+        // earlier BuyBoosterById is not this purchase's.
         buttonBuy.interactable = false;
+        onFailCallback = null;
         // Players with a login id sync coins first so Pay checks the server's balance.
         if (Main.user.lastLoginId != string.Empty)
         {
@@ -173,14 +175,14 @@ public class BoosterOffer : Dialog
     {
         if (Main.user.coins >= ShopGoods.GetItemPrice(currentBooster.id))
         {
-            Main.user.coins -= ShopGoods.GetItemPrice(currentBooster.id);
+            // The server takes the price itself, and its answer brings the balance.
             if (FB.IsLoggedIn || Main.user.lastLoginId != string.Empty)
             {
                 BuyBoosters();
             }
             else
             {
-                
+                Main.user.coins -= ShopGoods.GetItemPrice(currentBooster.id);
                 BuyBoosterRespond();
             }
         }
@@ -204,6 +206,10 @@ public class BoosterOffer : Dialog
                 FacebookController.onConnectCanceled -= OnConnectCanceled;
                 FacebookController.onConnectSuccess -= SendBuyBooster;
                 BuyBoosterRespond();
+            }
+            else
+            {
+                OnFail();
             }
         }, ShopGoods.GetItemById(currentBooster.id).id);
     }
@@ -232,16 +238,14 @@ public class BoosterOffer : Dialog
 
     /// <summary>
     /// Charges coins for a shop id without showing the offer. callback runs after success, at once
-    /// when offline, and onFailCallback after a server failure. Without enough coins Bank opens and
-    /// neither callback runs, since both are stored only after the price check passes.
+    /// when offline, and onFailCallback after a server failure or refusal. Without enough coins Bank
+    /// opens and neither callback runs, since both are stored only after the price check passes.
     /// </summary>
     public void BuyBoosterById(int id, Action callback, Action onFailCallback = null)
     {
         currentBoosterId = id;
         if (Main.user.coins >= ShopGoods.GetItemPrice(id))
         {
-            // With 100 coins and a price of 30 the balance drops to 70 before any server call.
-            Main.user.coins -= ShopGoods.GetItemPrice(currentBoosterId);
             DialogManager.HideDialog(this);
 
             this.callback = callback;
@@ -254,7 +258,9 @@ public class BoosterOffer : Dialog
             }
             else
             {
-                // No stock is added here; granting it is left to the callback.
+                // Offline, 100 coins and a price of 30 leave 70; logged in, the server takes the
+                // price. No stock is added here; granting it is left to the callback.
+                Main.user.coins -= ShopGoods.GetItemPrice(currentBoosterId);
                 callback.Invoke();
             }
         }
@@ -276,7 +282,7 @@ public class BoosterOffer : Dialog
     }
     /// <summary>
     /// Unhooks the connect handlers first so one connect sends one purchase; callback runs only
-    /// when ServerData accepts the response.
+    /// when ServerData accepts the response, and a refused one counts as a failure.
     /// </summary>
     private void SendBuyBooster()
     {
@@ -295,6 +301,10 @@ public class BoosterOffer : Dialog
             if (ServerData.BuyItemRespond(json))
             {
                 callback.Invoke();
+            }
+            else
+            {
+                OnFail();
             }
         }, ShopGoods.GetItemById(currentBoosterId).id);
     }
@@ -323,6 +333,7 @@ public class BoosterOffer : Dialog
         currentBooster = booster;
 
         // An open HighScores dialog is hidden and flagged so Close reopens it.
+        needShowHighScores = false;
         if (HighScores.Instance.gameObject.activeSelf)
         {
             needShowHighScores = true;

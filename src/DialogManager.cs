@@ -77,8 +77,9 @@ public class DialogManager : MonoBehaviour {
 
 	public static void ShowDialog(Dialog dialog)
 	{
-        // An already-open dialog is not moved to the top. With showList [A, B], ShowDialog(A)
-        // re-activates and re-shows B, and A stays hidden underneath.
+        // An already-open dialog is moved to the top. With showList [A, B], ShowDialog(A) hides B
+        // and shows A, giving [B, A].
+        showList.Remove(dialog);
         if (!showList.Contains(dialog))
         {
 
@@ -163,14 +164,19 @@ public class DialogManager : MonoBehaviour {
         if (showList.Count > 0)
         {
 
+            showList[showList.Count - 1].OnHide();
             showList[showList.Count - 1].gameObject.SetActive(false);
-            // Pops the top entry without calling its OnHide. The shadow is not touched here, even
-            // when the stack becomes empty.
+            // Pops the top entry after its OnHide, as HideDialog does; the shadow goes off when the
+            // stack becomes empty.
             showList.RemoveRange(showList.Count - 1, 1);
             if (showList.Count > 0)
             {
                 showList[showList.Count - 1].gameObject.SetActive(true);
                 showList[showList.Count - 1].Show();
+            }
+            else
+            {
+                shad.SetActive(false);
             }
         }
     }

@@ -71,8 +71,6 @@ public class Shop : Dialog {
 
 	public override void OnHide ()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-
 		base.OnHide ();
 	}
 
@@ -91,6 +89,7 @@ public class Shop : Dialog {
 
 	public override void DestroyDialog ()
 	{
+		GameEvents.OnLocanizationChanged -= UpdateLocalization;
 		_instance = null;
 
 		base.DestroyDialog ();

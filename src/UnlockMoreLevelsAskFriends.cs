@@ -339,12 +339,13 @@ public class UnlockMoreLevelsAskFriends : Dialog
 	}
 
 	/// <summary>
-	/// Unsubscribes from localization changes and clears the singleton so that Instance recreates
-	/// it.
+	/// Unsubscribes from localization and pay changes and clears the singleton so that Instance
+	/// recreates it.
 	/// </summary>
 	public override void DestroyDialog()
 	{
 		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.ChangePay -= DesableFreeAds;
 		_instance = null;
 		base.DestroyDialog();
 	}

@@ -32,6 +32,7 @@ public class BankTest : GameTest
 		Assert.DoesNotContain("bankItem2/buttonBuy] (disabled)", screen);
 		Assert.False(Bank.Instance.go_Ads.activeSelf);
 		Assert.True(Bank.Instance.coinsBought.gameObject.activeSelf);
+		Assert.True(Bank.Instance.coinsBought.coins[1].gameObject.activeSelf);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 

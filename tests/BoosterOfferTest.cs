@@ -47,6 +47,12 @@ public class BoosterOfferTest : GameTest
 		Assert.Contains("prize=3", played);
 		Assert.Equal(1, BoosterBomb.instance.count);
 		Assert.Contains("BoosterBought/tf_hint = \"Bomb\"", played);
+		// Opened in the game, where the scores are not shown, closing brings back nothing.
+		Do("click BoosterBought/buttonContinue");
+		Do("click LevelStart/buttonPlay");
+		Do("wait 4");
+		Do("click MainGameVertical/booster1");
+		Assert.DoesNotContain("[HighScores/", Do("click BoosterOffer/buttonClose"));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 }

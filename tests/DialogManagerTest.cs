@@ -23,15 +23,15 @@ public class DialogManagerTest : GameTest
 	}
 
 	[Fact]
-	public void ShowByNameKeepsTheOrderAndHideAllEmptiesTheStack()
+	public void ShowByNameBringsAnOpenDialogToTheTopAndHideAllEmptiesTheStack()
 	{
 		Do("click DailyBonus/buttonClose");
 		Do("click StatusBar/buttonShop");
 		DialogManager.ShowDialog("Shop");
 		DialogManager.ShowDialog("Welcome");
-		Assert.Equal(new Dialog[] { Welcome.Instance, Shop.Instance }, DialogManager.showList);
-		Assert.True(Shop.Instance.gameObject.activeSelf);
-		Assert.False(Welcome.Instance.gameObject.activeSelf);
+		Assert.Equal(new Dialog[] { Shop.Instance, Welcome.Instance }, DialogManager.showList);
+		Assert.False(Shop.Instance.gameObject.activeSelf);
+		Assert.True(Welcome.Instance.gameObject.activeSelf);
 		DialogManager.ShowDialog("NoSuchDialog");
 		DialogManager.HideAll();
 		Assert.Empty(DialogManager.showList);
@@ -42,7 +42,7 @@ public class DialogManagerTest : GameTest
 	}
 
 	[Fact]
-	public void HideCurrentPopsTheTopWithoutItsOnHide()
+	public void HideCurrentPopsTheTopWithItsOnHideAndTheLastTakesTheShadow()
 	{
 		Do("click DailyBonus/buttonClose");
 		Do("click StatusBar/buttonShop");
@@ -51,8 +51,8 @@ public class DialogManagerTest : GameTest
 		Assert.True(Welcome.Instance.gameObject.activeSelf);
 		DialogManager.HideCurrentDialog();
 		Assert.Empty(DialogManager.showList);
-		Assert.True(DialogManager.shad.activeSelf);
+		Assert.False(DialogManager.shad.activeSelf);
 		Do("wait 0.1");
-		Assert.False(Welcome.Instance == null);
+		Assert.True(Welcome.Instance == null);
 	}
 }
