@@ -52,13 +52,7 @@ public class BoosterBlocked : MonoBehaviour
 	{
 		this.locked = locked;
 		this.levelID = levelID;
-		if (locked) 
-		{
-			tf_hint.text = Localization.t ("boosterBlocked_hint_locked", levelID);
-		} else 
-		{
-			tf_hint.text = Localization.t ("boosterBlocked_hint");
-		}
+		UpdateLocalization ();
 		base.gameObject.SetActive (true);
 	}
 

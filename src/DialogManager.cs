@@ -80,17 +80,13 @@ public class DialogManager : MonoBehaviour {
         // An already-open dialog is moved to the top. With showList [A, B], ShowDialog(A) hides B
         // and shows A, giving [B, A].
         showList.Remove(dialog);
-        if (!showList.Contains(dialog))
+        foreach (Dialog d in showList)
         {
+            d.gameObject.SetActive(false);
 
-            foreach (Dialog d in showList)
-            {
-                d.gameObject.SetActive(false);
-
-            }
-
-            showList.Add(dialog);
         }
+
+        showList.Add(dialog);
         showList[showList.Count - 1].gameObject.SetActive(true);
         showList[showList.Count - 1].Show();
         if (shad.activeSelf == false)
@@ -161,23 +157,11 @@ public class DialogManager : MonoBehaviour {
 
     public static void HideCurrentDialog()
     {
+        // Hides the top entry as HideDialog does: its OnHide runs, and the shadow goes off when the
+        // stack becomes empty.
         if (showList.Count > 0)
         {
-
-            showList[showList.Count - 1].OnHide();
-            showList[showList.Count - 1].gameObject.SetActive(false);
-            // Pops the top entry after its OnHide, as HideDialog does; the shadow goes off when the
-            // stack becomes empty.
-            showList.RemoveRange(showList.Count - 1, 1);
-            if (showList.Count > 0)
-            {
-                showList[showList.Count - 1].gameObject.SetActive(true);
-                showList[showList.Count - 1].Show();
-            }
-            else
-            {
-                shad.SetActive(false);
-            }
+            HideDialog(showList[showList.Count - 1]);
         }
     }
     #endregion

@@ -69,11 +69,6 @@ public class Shop : Dialog {
 	{
 	}
 
-	public override void OnHide ()
-	{
-		base.OnHide ();
-	}
-
 	/// <summary>
 	/// Item at index i-1 is initialized with slot number i, so the items get 1, 2 and 3.
 	/// </summary>
