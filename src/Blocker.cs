@@ -56,7 +56,7 @@ public class Blocker : FieldObject
 
 	protected virtual  void OnBallBlow(Ball sender)
 	{
-		Ball ball = (Ball)sender;
+		Ball ball = sender;
 		if(ball.position.x == this.position.x && ball.position.y == this.position.y)
 		{
 			this.Blow();

@@ -43,7 +43,7 @@ internal class BlockerCream : Blocker
 
 	protected override void OnBallBlow(Ball sender)
 	{
-		Ball ball = (Ball)sender;
+		Ball ball = sender;
 		// Same rule as the hard blocker: only a line ball one step away counts.
 		if( Mathf.Abs(Mathf.Abs(ball.position.x) - Mathf.Abs(this.position.x)) + Mathf.Abs(Mathf.Abs(ball.position.y) - Mathf.Abs(this.position.y)) == 1 && ball.inLine == true )
 		{
@@ -53,7 +53,6 @@ internal class BlockerCream : Blocker
 	
 	public static BlockerCream Create (float x, float y, int colorId = -1)
 	{
-		var blocker = FieldObject.Create<BlockerCream>( x, y , GameConfig.BLOCKER_CREAM_GRAPHIC, "blockerCream", Globals.field.blockersContainer);
-		return blocker;
+		return FieldObject.Create<BlockerCream>( x, y , GameConfig.BLOCKER_CREAM_GRAPHIC, "blockerCream", Globals.field.blockersContainer);
 	}
 }

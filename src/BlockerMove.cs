@@ -65,7 +65,7 @@ public class BlockerMove : Ball
 
 	protected void OnBallBlow(Ball sender)
 	{
-		Ball ball = (Ball)sender;
+		Ball ball = sender;
 		if(Mathf.Abs(Mathf.Abs(ball.position.x) - Mathf.Abs(this.position.x)) + Mathf.Abs(Mathf.Abs(ball.position.y) - Mathf.Abs(this.position.y)) == 1 && ball.inLine == true)
 		{
 			this.Blow();

@@ -25,7 +25,7 @@ internal class BlockerNet : Blocker
 	
 	protected override void OnBallBlow(Ball sender)
 	{
-		Ball ball = (Ball)sender;
+		Ball ball = sender;
 		if(ball.position.x == this.position.x && ball.position.y == this.position.y)
 		{
 			this.Blow();
@@ -34,7 +34,6 @@ internal class BlockerNet : Blocker
 	
 	public static BlockerNet Create (float x, float y, int colorId = -1)
 	{
-		var blocker = FieldObject.Create<BlockerNet>( x, y , GameConfig.BLOCKER_NET_GRAPHIC, "blockerNet", Globals.field.blockersContainer);
-		return blocker;
+		return FieldObject.Create<BlockerNet>( x, y , GameConfig.BLOCKER_NET_GRAPHIC, "blockerNet", Globals.field.blockersContainer);
 	}
 }

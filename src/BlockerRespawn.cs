@@ -74,7 +74,7 @@ internal class BlockerRespawn : Blocker
 		if (this.removed) return;
 		this.removed = true;
 		respawnRemoved = true;
-		Scores.ShowScore (20,true,false,this,null, true);
+		Scores.ShowScore (GameConfig.SCORES_COUNT_FOR_BALL,true,false,this,null, true);
 		if(this.cell != null)
 		{
 			this.cell.blocker = null;
@@ -84,19 +84,18 @@ internal class BlockerRespawn : Blocker
 	
 	public static BlockerRespawn Create (float x, float y, int colorId = -1)
 	{
-		var blocker = FieldObject.Create<BlockerRespawn>( x, y , GameConfig.BLOCKER_RESPAWN_GRAPHIC, "blockerRespawn", Globals.field.blockersContainer);
-		return blocker;
+		return FieldObject.Create<BlockerRespawn>( x, y , GameConfig.BLOCKER_RESPAWN_GRAPHIC, "blockerRespawn", Globals.field.blockersContainer);
 	}
 
 	public void Respawn ()
 	{
 		// Neighbours are checked in this order, and only the first that qualifies is added, so
 		// each blocker offers at most one cell.
-		var configs = new List<Vector2>(){new Vector2(-1,0), new Vector2(1,0),new Vector2(0,-1),new Vector2(0,1)};
+		var offsets = new List<Vector2>(){new Vector2(-1,0), new Vector2(1,0),new Vector2(0,-1),new Vector2(0,1)};
 		
-		foreach(var value in configs)
+		foreach(var offset in offsets)
 		{
-			var position = new Vector2(this.position.x + value.x, this.position.y + value.y);
+			var position = new Vector2(this.position.x + offset.x, this.position.y + offset.y);
 			
 			// A neighbour qualifies when it has no blocker and holds a ball that is not
 			// INGRADIENT.
@@ -166,7 +165,7 @@ internal class BlockerRespawn : Blocker
 
 	protected override void OnBallBlow(Ball sender)
 	{
-		Ball ball = (Ball)sender;
+		Ball ball = sender;
 		if(Mathf.Abs(Mathf.Abs(ball.position.x) - Mathf.Abs(this.position.x)) + Mathf.Abs(Mathf.Abs(ball.position.y) - Mathf.Abs(this.position.y)) == 1 && ball.inLine == true)
 		{
 			this.Blow();

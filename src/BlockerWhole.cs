@@ -19,7 +19,6 @@ internal class BlockerWhole : Blocker
 	
 	public static BlockerWhole Create (float x, float y, int colorId = -1)
 	{
-		var blocker = FieldObject.Create<BlockerWhole>( x, y , GameConfig.BLOCKER_WHOLE_GRAPHIC, "blockerWhole", Globals.field.blockersContainer);
-		return blocker;
+		return FieldObject.Create<BlockerWhole>( x, y , GameConfig.BLOCKER_WHOLE_GRAPHIC, "blockerWhole", Globals.field.blockersContainer);
 	}
 }

@@ -76,7 +76,6 @@ public class FieldAnalyzer : MonoBehaviour
                     // FALLING.
                     if (!Globals.field.cells[i][j].isFull())
                     {
-                        Cell c = Globals.field.cells[i][j];
                         return;
                     }
                 }

@@ -33,14 +33,13 @@ public class FieldChecker
     /// </summary>
     public static void checkThreeInLine(bool fromSwapBalls, bool updateMatrix = true, bool ignoreActivated = false)
     {
-        bool found_two = false;
+        bool found = false;
         if (matrix == null)
         {
             matrix = Globals.field.matrix;
         }
         if (updateMatrix)
         {
-            matrix = Globals.field.matrix;
             matrix = new int[GameConfig.FIELD_SIZE][];
             for (int i = 0; i < GameConfig.FIELD_SIZE; i++)
             {
@@ -62,11 +61,11 @@ public class FieldChecker
 
                     if (matrix[i][j] != 0)
                     {
-                        found_two = true;
+                        found = true;
                         break;
                     }
                 }
-                if (found_two)
+                if (found)
                 {
                     break;
                 }
@@ -75,7 +74,7 @@ public class FieldChecker
         Ball ball1 = Globals.field.selectedBall1;
         Ball ball2 = Globals.field.selectedBall2;
         int result = 0;
-        int count = 0;
+        int colorId = 0;
 
         currentState = string.Empty;
 
@@ -92,7 +91,7 @@ public class FieldChecker
                     if (b != null && b.activated == true)
                     {
                         b.blowDelay = false;
-                        found_two = true;
+                        found = true;
                         b.Blow();
                     }
                 }
@@ -111,7 +110,7 @@ public class FieldChecker
             string s = ball1.checkCombination(ball2);
             if (s == Ball.COMBINATED)
             {
-                found_two = true;
+                found = true;
             }
             if (s == Ball.BREAK_CHECKING)
             {
@@ -121,7 +120,7 @@ public class FieldChecker
             s = ball2.checkCombination(ball1);
             if (s == Ball.COMBINATED)
             {
-                found_two = true;
+                found = true;
             }
             if (s == Ball.BREAK_CHECKING)
             {
@@ -142,16 +141,16 @@ public class FieldChecker
                 Ball ball = Cell.GetBall(i, j);
                 if (ball != null && ball.colorId <= GameConfig.BALLS_COUNT)
                 {
-                    count = ball.colorId;
-                    result = checkCell(i, j, count, true);
+                    colorId = ball.colorId;
+                    result = checkCell(i, j, colorId, true);
                     if (result >= 3)
                     {
-                        found_two = true;
+                        found = true;
                         linesCount++;
 
-                        // The starting colour is passed on so setMatrix marks exactly the run that
-                        // checkCell measured.
-                        specialBalls.Add(setMatrix(i, j, count, result, true));
+                        // The run length from checkCell is passed on, so setMatrix marks exactly the
+                        // run that checkCell measured.
+                        specialBalls.Add(setMatrix(i, j, colorId, result, true));
 
                     }
                 }
@@ -172,15 +171,14 @@ public class FieldChecker
                 Ball ball = Cell.GetBall(i, j);
                 if (ball != null && ball.colorId <= GameConfig.BALLS_COUNT)
                 {
-                    count = ball.colorId;
-                    result = checkCell(i, j, count, false);
+                    colorId = ball.colorId;
+                    result = checkCell(i, j, colorId, false);
                     if (result >= 3)
                     {
-                        found_two = true;
+                        found = true;
                         linesCount++;
 
-                        List<Ball> tempBalls = setMatrix(i, j, count, result, false);
-                        specialBalls.Add(tempBalls);
+                        specialBalls.Add(setMatrix(i, j, colorId, result, false));
                     }
                 }
                 else
@@ -192,21 +190,18 @@ public class FieldChecker
         }
 
 
-        List<List<Ball>> specialBallsForScren = specialBalls.GetRange(0, specialBalls.Count);
         //mark all special balls
         BallBomb.CheckCreation(specialBalls, ball1, ball2);
         BallWrapped.CheckCreation(specialBalls, ball1, ball2);
         BallStripped.CheckCreation(specialBalls, ball1, ball2);
 
-        bool blowed = false;
         // Scores runs that still hold exactly three balls after the creation checks, showing the
         // score at the middle ball unless it has already blown.
         for (int i = 0; i < specialBalls.Count; i++)
         {
             if (specialBalls[i].Count == 3)
             {
-                blowed = false;
-                if (!blowed && !specialBalls[i][1].blowed)
+                if (!specialBalls[i][1].blowed)
                 {
                     Scores.ShowScore(GameConfig.SCORES_COUNT_FOR_BALL, true, true, specialBalls[i][1], specialBalls[i], false);
                 }
@@ -216,7 +211,7 @@ public class FieldChecker
 
         Globals.field.matrix = matrix;
         // No line, combination or pending mark found: a swap is undone, otherwise the move ends.
-        if (!found_two)
+        if (!found)
         {
             if (fromSwapBalls)
             {
@@ -241,12 +236,12 @@ public class FieldChecker
     }
 
     /// <summary>
-    /// Counts consecutive balls of colour type starting at (ipos, jpos) and moving forward.
+    /// Counts consecutive balls of colour colorId starting at (ipos, jpos) and moving forward.
     /// vertical true walks the second index and false walks the first. The start ball counts, so a
     /// matching start gives at least 1. The count stops at an empty cell, a different colour or the
     /// board edge.
     /// </summary>
-    static int checkCell(int ipos, int jpos, int type, bool vertical = false)
+    static int checkCell(int ipos, int jpos, int colorId, bool vertical = false)
     {
         int counter = 0;
         if (vertical == false)
@@ -254,7 +249,7 @@ public class FieldChecker
             for (int i = 0; ipos + i < GameConfig.FIELD_SIZE; i++)
             {
                 Ball ball = Cell.GetBall(ipos + i, jpos);
-                if (ball == null || ball.colorId != type)
+                if (ball == null || ball.colorId != colorId)
                 {
                     return counter;
                 }
@@ -269,7 +264,7 @@ public class FieldChecker
             for (int j = 0; jpos + j < GameConfig.FIELD_SIZE; j++)
             {
                 Ball ball = Cell.GetBall(ipos, jpos + j);
-                if (ball == null || ball.colorId != type)
+                if (ball == null || ball.colorId != colorId)
                 {
                     return counter;
                 }
@@ -287,7 +282,7 @@ public class FieldChecker
     /// Marks count cells from (ipos, jpos) in the same direction as checkCell. Each ball is flagged
     /// inLine and given its direction, and the balls are returned in order from the start.
     /// </summary>
-    static List<Ball> setMatrix(int ipos, int jpos, int type, int count, bool vertical = false)
+    static List<Ball> setMatrix(int ipos, int jpos, int colorId, int count, bool vertical = false)
     {
         List<Ball> balls = new List<Ball>();
         for (int i = 0; i < count; i++)

@@ -41,8 +41,8 @@ public class Filler : MonoBehaviour
 				// bomb.
 				for (int k = 0; k < Level.current.levelMap[i][j].Length; k++)
 				{
-					string text = Level.current.levelMap[i][j][k];
-					switch (text)
+					string code = Level.current.levelMap[i][j][k];
+					switch (code)
 					{
 					case "e":
 						if (ball != null)
@@ -85,8 +85,8 @@ public class Filler : MonoBehaviour
 						cell.isWhole = true;
 						// Only "I" gaps stay non-blocking, which the second pass needs before it
 						// bridges them with a portal pair; "H" and "S" gaps get none.
-						cell.isBlockingWhole = (text != "I");
-						if (text == "S")
+						cell.isBlockingWhole = (code != "I");
+						if (code == "S")
 						{
 							// The cell just below an "S" gap becomes a place where new pieces
 							// enter.
@@ -103,7 +103,7 @@ public class Filler : MonoBehaviour
 					case "T":
 					case "G":
 						teleport = Teleport.Create(i, j, -1);
-						teleport.Initialize(true, text, true);
+						teleport.Initialize(true, code, true);
 						break;
 					case "z":
 					case "y":
@@ -115,7 +115,7 @@ public class Filler : MonoBehaviour
 					case "g":
 					case "q":
 						teleport = Teleport.Create(i, j, -1);
-						teleport.Initialize(false, text, true);
+						teleport.Initialize(false, code, true);
 						break;
 					case "3":
 						blocker = BlockerCream.Create(i, j, -1);
@@ -253,24 +253,24 @@ public class Filler : MonoBehaviour
 			// column made only of gaps gets none.
 			if (Level.current.creationCells[i] == 1 || Level.current.creationCells[i] == 3)
 			{
-				int num = GameConfig.FIELD_SIZE - 1;
-				while (num >= 0)
+				int j = GameConfig.FIELD_SIZE - 1;
+				while (j >= 0)
 				{
-					Cell cell2 = Cell.GetCell(i, num);
-					if (!cell2.isWhole)
+					Cell cell = Cell.GetCell(i, j);
+					if (!cell.isWhole)
 					{
-						cell2.isCreationCell = true;
+						cell.isCreationCell = true;
 						break;
 					}
-					num--;
+					j--;
 				}
 			}
 		}
 		Debug.Log("finaly_ended");
 		for (int i = 0; i < GameConfig.FIELD_SIZE; i++)
 		{
-			Teleport teleport = null;
-			Teleport teleport2 = null;
+			Teleport exitPortal = null;
+			Teleport entrancePortal = null;
 			bool removeCellSetted = false;
 			for (int j = 0; j < GameConfig.FIELD_SIZE; j++)
 			{
@@ -281,20 +281,20 @@ public class Filler : MonoBehaviour
 				// paired and then cleared, so a later gap in the column starts a new pair.
 				if (!thisCell.isBlockingWhole && j > 0 && thisCell.isWhole && !bottomCell.isWhole)
 				{
-					teleport = Teleport.Create(bottomCell.position.x, bottomCell.position.y, -1);
-					teleport.Initialize(false, string.Empty, false);
+					exitPortal = Teleport.Create(bottomCell.position.x, bottomCell.position.y, -1);
+					exitPortal.Initialize(false, string.Empty, false);
 				}
-				if (teleport != null && !thisCell.isWhole)
+				if (exitPortal != null && !thisCell.isWhole)
 				{
-					teleport2 = Teleport.Create(thisCell.position.x, thisCell.position.y, -1);
-					teleport2.Initialize(true, string.Empty, false);
+					entrancePortal = Teleport.Create(thisCell.position.x, thisCell.position.y, -1);
+					entrancePortal.Initialize(true, string.Empty, false);
 				}
-				if (teleport != null && teleport2 != null)
+				if (exitPortal != null && entrancePortal != null)
 				{
-					teleport.pair = teleport2;
-					teleport2.pair = teleport;
-					teleport = null;
-					teleport2 = null;
+					exitPortal.pair = entrancePortal;
+					entrancePortal.pair = exitPortal;
+					exitPortal = null;
+					entrancePortal = null;
 				}
 				// Columns flagged 2 or 3 mark only the lowest cell without a whole blocker as a
 				// removal cell; removeCellSetted skips the rest.

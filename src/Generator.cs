@@ -8,7 +8,7 @@ public class Generator
 {
 	public static int[][] GenerateField(int key)
 	{
-		bool flag = true;
+		bool makesLine = true;
 		// A key of -1 seeds from the current Unix time.
 		if (key == -1)
 		{
@@ -16,43 +16,43 @@ public class Generator
 		}
 		Globals.rand = new MTRandom(key);
 		Debug.Log("Key is = " + key);
-		int[][] array = new int[GameConfig.FIELD_SIZE][];
+		int[][] grid = new int[GameConfig.FIELD_SIZE][];
 		GameConfig.BALLS_COUNT = Level.current.ballsCount;
 		for (int i = 0; i < GameConfig.FIELD_SIZE; i++)
 		{
-			array[i] = new int[GameConfig.FIELD_SIZE];
+			grid[i] = new int[GameConfig.FIELD_SIZE];
 			for (int j = 0; j < GameConfig.FIELD_SIZE; j++)
 			{
-				flag = true;
-				while (flag)
+				makesLine = true;
+				while (makesLine)
 				{
-					array[i][j] = 1 + Globals.rand.next(GameConfig.BALLS_COUNT);
-					flag = Generator.checkFieldGeneration(array, i, j, array[i][j]);
+					grid[i][j] = 1 + Globals.rand.next(GameConfig.BALLS_COUNT);
+					makesLine = Generator.checkFieldGeneration(grid, i, j, grid[i][j]);
 				}
 			}
 		}
-		return array;
+		return grid;
 	}
 
 	/// <summary>
-	/// Returns true when type, already stored at [i][j], also fills both earlier cells along i or
-	/// along j; e.g. [i][j-1]=[i][j-2]=4 and drawing 4 gives num2 = 3, forcing a redraw.
+	/// Returns true when colorId, already stored at [i][j], also fills both earlier cells along i or
+	/// along j; e.g. [i][j-1]=[i][j-2]=4 and drawing 4 gives alongJ = 3, forcing a redraw.
 	/// </summary>
-	private static bool checkFieldGeneration(int[][] field, int i, int j, int type)
+	private static bool checkFieldGeneration(int[][] field, int i, int j, int colorId)
 	{
-		int num = 0;
-		int num2 = 0;
+		int alongI = 0;
+		int alongJ = 0;
 		for (int k = 0; k < 3; k++)
 		{
-			if (i - k >= 0 && field[i - k][j] == type)
+			if (i - k >= 0 && field[i - k][j] == colorId)
 			{
-				num++;
+				alongI++;
 			}
-			if (j - k >= 0 && field[i][j - k] == type)
+			if (j - k >= 0 && field[i][j - k] == colorId)
 			{
-				num2++;
+				alongJ++;
 			}
-			if (num == 3 || num2 == 3)
+			if (alongI == 3 || alongJ == 3)
 			{
 				return true;
 			}
