@@ -732,16 +732,16 @@ public class Ball : FieldObject
 	{
 		// Looks only at the four orthogonal neighbours. A blocker blows only when no ball shares
 		// its cell.
-		List<Vector2> blowedPositions = new List<Vector2> ();
+		List<Vector2> neighbourOffsets = new List<Vector2> ();
 		
-		blowedPositions.Add (new Vector2(-1, 0));
-		blowedPositions.Add (new Vector2(1, 0));
-		blowedPositions.Add (new Vector2(0, -1));
-		blowedPositions.Add (new Vector2(0, 1));
+		neighbourOffsets.Add (new Vector2(-1, 0));
+		neighbourOffsets.Add (new Vector2(1, 0));
+		neighbourOffsets.Add (new Vector2(0, -1));
+		neighbourOffsets.Add (new Vector2(0, 1));
 		
-		for (int i = 0; i < blowedPositions.Count; i ++)
+		for (int i = 0; i < neighbourOffsets.Count; i ++)
 		{
-			Vector2 pos = new Vector2 (position.x + blowedPositions [i].x, position.y + blowedPositions [i].y);
+			Vector2 pos = new Vector2 (position.x + neighbourOffsets [i].x, position.y + neighbourOffsets [i].y);
 			if (Cell.GetBlocker (pos) != null && Cell.GetBall (pos) == null)
 			{
 				Cell.GetBlocker (pos).Blow ();	

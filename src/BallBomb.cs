@@ -26,8 +26,8 @@ public class BallBomb : Ball
     public static bool animationPlaying = false;
 
     /// <summary>
-    /// The integer division runs before the multiplication, so a SCORES_COUNT_FOR_BALL of 10 gives
-    /// 10 / 3 = 3, then 30.
+    /// The integer division runs before the multiplication, so a SCORES_COUNT_FOR_BALL of 20 gives
+    /// 20 / 3 = 6, then 60.
     /// </summary>
     public static int scoresForCombination = GameConfig.SCORES_COUNT_FOR_BALL / 3 * 10;
 
@@ -60,7 +60,7 @@ public class BallBomb : Ball
         if (activated && !blowDelay && !blowedInCombination && !BallWrapped.isActivatedOne && !blowed && !BallWrapped.combinationBlowAnimationPlaying)
         {
             // One counter per colour id 1..BALLS_COUNT, stored at index colorId - 1.
-            int[] colorsCountAlong = new int[GameConfig.BALLS_COUNT];
+            int[] colorCounts = new int[GameConfig.BALLS_COUNT];
             int maxColorsId = 0;
 
             if (blowedAlready)
@@ -81,13 +81,13 @@ public class BallBomb : Ball
                         {
                             // Both branches add one: a zero counter becomes 1 and any other
                             // counter grows by 1.
-                            if (colorsCountAlong[ball.colorId - 1] == 0)
+                            if (colorCounts[ball.colorId - 1] == 0)
                             {
-                                colorsCountAlong[ball.colorId - 1] = 1;
+                                colorCounts[ball.colorId - 1] = 1;
                             }
                             else
                             {
-                                colorsCountAlong[ball.colorId - 1] += 1;
+                                colorCounts[ball.colorId - 1] += 1;
                             }
                         }
                     }
@@ -96,9 +96,9 @@ public class BallBomb : Ball
 
             // The <= comparison lets a later colour win a tie. Counts 3, 5, 5, 2 end with
             // maxColorsId 2, so colour id 3 is cleared.
-            for (int i = 0; i < colorsCountAlong.Length; i++)
+            for (int i = 0; i < colorCounts.Length; i++)
             {
-                if (colorsCountAlong[maxColorsId] <= colorsCountAlong[i])
+                if (colorCounts[maxColorsId] <= colorCounts[i])
                 {
                     maxColorsId = i;
                 }
@@ -477,8 +477,8 @@ public class BallBomb : Ball
     {
         spallsCount += 1;
         CustomAnimation anim = CustomAnimation.Create(x, y, blowAnimation);
-        float slope = Mathf.Atan2((objectTo.y - anim.y), (objectTo.x - anim.x)) * Mathf.Rad2Deg;
-        anim.rotation = 180f - slope;
+        float angle = Mathf.Atan2((objectTo.y - anim.y), (objectTo.x - anim.x)) * Mathf.Rad2Deg;
+        anim.rotation = 180f - angle;
         SimpleTween.TweenTo(anim, new Vector2(objectTo.x, objectTo.y), 0.5f, () => {
 			objectTo.blower = Ball.Type.BOMB;
 			

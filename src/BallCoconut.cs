@@ -156,11 +156,11 @@ public class BallCoconut : Ball
         };
         for (var i = 0; i < offsetVariants.Count; i++)
         {
-            Vector2 position = new Vector2(
+            Vector2 testedPosition = new Vector2(
                 this.position.x - (offsetVariants[i].x * 2),
                 this.position.y - (offsetVariants[i].y * 2)
                 );
-            if ((Mathf.Clamp(position.x, 0, GameConfig.FIELD_SIZE) != position.x) || (Mathf.Clamp(position.y, 0, GameConfig.FIELD_SIZE) != position.y))
+            if ((Mathf.Clamp(testedPosition.x, 0, GameConfig.FIELD_SIZE) != testedPosition.x) || (Mathf.Clamp(testedPosition.y, 0, GameConfig.FIELD_SIZE) != testedPosition.y))
             {
                 offsetVariants.RemoveAt(i);
                 // Stepping i back after RemoveAt keeps the next candidate from being skipped.
@@ -309,16 +309,16 @@ public class BallCoconut : Ball
 	public void moveCoconut(int counter, Vector2 offset, bool through = false, Ball.Type ballType = Ball.Type.STRIPPED, bool withStripped = false)
     {
         Globals.state = GameState.BUSY;
-        // The local copy shadows the field, so conversions during the run do not replace the
-        // stored activator.
-        Ball _activator = this._activator;
+        // Converted pieces are kept in this local, not in the _activator field, so the stored
+        // activator is not replaced during the run.
+        Ball convertedBall = _activator;
         counter--;
-        bool through_ = false;
+        bool countUsedUp = false;
         Vector2 ballPosition = new Vector2(position.x - offset.x * currentOffset, position.y - offset.y * currentOffset);
         bool outOfRange = false;
 
-        // Coordinates two or more cells off the board wrap by FIELD_SIZE + 1. With FIELD_SIZE 8, x
-        // = -2 becomes 7 and x = 9 becomes 0, while -1 and 8 remain as a one-cell margin.
+        // Coordinates two or more cells off the board wrap by FIELD_SIZE + 1. With FIELD_SIZE 9, x
+        // = -2 becomes 8 and x = 10 becomes 0, while -1 and 9 remain as a one-cell margin.
         if (ballPosition.x <= -2)
         {
             ballPosition.x += GameConfig.FIELD_SIZE + 1;
@@ -343,7 +343,7 @@ public class BallCoconut : Ball
         // Once the count is used up, later cells are passed without conversion.
         if (counter < 0)
         {
-            through_ = true;
+            countUsedUp = true;
         }
         Ball ballTo = Cell.GetBall(ballPosition.x, ballPosition.y);
         Blocker blockerTo = Cell.GetBlocker(ballPosition.x, ballPosition.y);
@@ -369,12 +369,12 @@ public class BallCoconut : Ball
                     if (ballTo.type == Type.SIMPLE || ballTo.type == Type.WRAPPED ||
                         ballTo.type == Type.TIMEBOMB || ballTo.type == Type.STRIPPED)
                     {
-                        if (counter >= 0 && !through_)
+                        if (counter >= 0 && !countUsedUp)
                         {
-                            _activator = ballTo;
-                            _activator = _activator.ChangeType(ballType, offset.x == 0);
-                            activatedBalls.Add(_activator);
-                            _activator.activate();
+                            convertedBall = ballTo;
+                            convertedBall = convertedBall.ChangeType(ballType, offset.x == 0);
+                            activatedBalls.Add(convertedBall);
+                            convertedBall.activate();
                         }
                     }
                 }

@@ -78,9 +78,9 @@ public class BallFish : Ball
 		animationPlaying = true;
 
 		// Random.Range with int bounds excludes the max, so this yields 0 or 1, mapped to a
-		// direction of +1 or -1.
-		var horizontal = Random.Range(0, 2) == 1 ? 1 : -1;
-		var animation = CandyAnimation.Create(position.x, position.y, colorId, horizontal, type);
+		// side of +1 or -1.
+		var side = Random.Range(0, 2) == 1 ? 1 : -1;
+		var animation = CandyAnimation.Create(position.x, position.y, colorId, side, type);
 		animation.move (true);
 	}
 	
@@ -150,13 +150,13 @@ public class BallFish : Ball
         List<FieldObject> objectsToBlow = new List<FieldObject>();
 
         List<FieldObject> glassBalls = new List<FieldObject>();
-        for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
+        for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
         {
-            for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
+            for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
             {
-                var ball = Cell.GetBall(y, x);
+                var ball = Cell.GetBall(x, y);
                 // Only balls standing on glass count in this first stage, whatever their type.
-                if (Cell.GetGlass(y, x) != null && ball != null)
+                if (Cell.GetGlass(x, y) != null && ball != null)
                     glassBalls.Add(ball);
             }
         }
@@ -168,11 +168,11 @@ public class BallFish : Ball
             return objectsToBlow;
 
         List<FieldObject> randomBlockers = new List<FieldObject>();
-        for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
+        for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
         {
-            for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
+            for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
             {
-                var blocker = Cell.GetBlocker(y, x);
+                var blocker = Cell.GetBlocker(x, y);
                 // Blockers of type WHOLE are never chosen.
                 if (blocker != null && blocker.type != Blocker.Type.WHOLE)
                     randomBlockers.Add(blocker);
@@ -185,11 +185,11 @@ public class BallFish : Ball
             return objectsToBlow;
 
         List<FieldObject> randomBalls = new List<FieldObject>();
-        for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
+        for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
         {
-            for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
+            for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
             {
-                var ball = Cell.GetBall(y, x);
+                var ball = Cell.GetBall(x, y);
                 if (ball != null)
                     randomBalls.Add(ball);
             }
@@ -206,13 +206,13 @@ public class BallFish : Ball
         List<FieldObject> ballsToBlow = new List<FieldObject>();
         
         List<FieldObject> glassBalls = new List<FieldObject>();
-        for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
+        for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
         {
-            for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
+            for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
             {
-                var ball = Cell.GetBall(y, x);
+                var ball = Cell.GetBall(x, y);
                 // A color of -1 accepts every color; on glass only SIMPLE balls qualify.
-                if (Cell.GetGlass(y, x) != null && ball != null)
+                if (Cell.GetGlass(x, y) != null && ball != null)
                     if (color == -1 || ball.colorId == color)
                         if (ball.type == Type.SIMPLE)
                             glassBalls.Add(ball);
@@ -229,11 +229,11 @@ public class BallFish : Ball
         // This pass scans the whole field again, so a simple ball on glass can appear in the
         // result twice; striped balls join only when useStripped is set.
         List<FieldObject> allBalls = new List<FieldObject>();
-        for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
+        for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
         {
-            for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
+            for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
             {
-                var ball = Cell.GetBall(y, x);
+                var ball = Cell.GetBall(x, y);
                 if (ball != null)
                     if (color == -1 || ball.colorId == color)
                         if (ball.type == Type.SIMPLE || (useStripped && ball.type == Type.STRIPPED)) 

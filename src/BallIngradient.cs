@@ -1,6 +1,6 @@
 /*
  * A collectible ingredient ignores blows and leaves the board only when it rests on a remove cell.
- * It registers with the current TaskCollectItems on Awake, and AndMove re-checks its cell before
+ * It registers with the current TaskCollectItems on Awake, and BeforeOnMoveEndHandler re-checks its cell before
  * each move ends. On a remove cell it becomes removable, unregisters, plays a sound and is removed
  * for 10000 points. The current task must be a TaskCollectItems, or the casts yield null.
  */
@@ -35,7 +35,7 @@ public class BallIngradient : Ball
 		type = Type.INGRADIENT;
 		spriteRenderer = GetComponent<SpriteRenderer> ();
 		spriteRenderer.sprite = ballsSprites[id];
-		GameEvents.BeforeOnMoveEnd += AndMove;
+		GameEvents.BeforeOnMoveEnd += BeforeOnMoveEndHandler;
 		GameEvents.OnIngradientsUpdated(this);
         transform.localScale = Vector3.one;
     }
@@ -59,7 +59,7 @@ public class BallIngradient : Ball
 
 
 	//---------------------------------------------
-    private void AndMove()
+    private void BeforeOnMoveEndHandler()
 	{
         // Skips the check while the piece is not settled in its own cell or is one of the two
         // selected balls in a swap.
@@ -81,7 +81,7 @@ public class BallIngradient : Ball
 	    {
 	        removable = true;	
 			// Unsubscribing before removal keeps later move ends from running this again.
-			GameEvents.BeforeOnMoveEnd -= AndMove;
+			GameEvents.BeforeOnMoveEnd -= BeforeOnMoveEndHandler;
 			(TaskManager.currentTask as TaskCollectItems).ingradientsGenerated.Remove(this);
 			GameEvents.OnIngradientsUpdated(this);
 			SoundControl.playSound("sound_down_fruit");

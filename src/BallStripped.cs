@@ -62,23 +62,22 @@ class BallStripped : Ball
 		    var licoriceLock = false;
 		    var sweptItself = false;
             SoundControl.playSound("sound_explosion_stripes");
-		    int count = GameConfig.FIELD_SIZE;
-		    for (var pos = 0; pos < count; pos ++)
+		    for (var step = 0; step < GameConfig.FIELD_SIZE; step ++)
 		    {
-		        int position;
+		        int cellIndex;
 		        
                 Ball ball;
 		        Blocker blocker;
 		        
 		        // The sweep runs from the piece's own coordinate down to 0, then from own+1 to the
-		        // end; with FIELD_SIZE 9 and x 4 that is 4,3,2,1,0,5,6,7,8. pos 0 reaches the
+		        // end; with FIELD_SIZE 9 and x 4 that is 4,3,2,1,0,5,6,7,8. step 0 reaches the
 		        // piece's own cell, and its nested Blow skips the sweep because blowed is already
 		        // set and plays the effect, which this call then does not play again.
 		        var currentPosition = horizontal ? (int)this.position.x : (int)this.position.y;
 		        
-		        if (pos <= currentPosition)
+		        if (step <= currentPosition)
 		        {
-		            position = currentPosition - pos;
+		            cellIndex = currentPosition - step;
 		            
 		            // Licorice found on the lower side skips the rest of that side.
 		            if (licoriceLock)
@@ -88,24 +87,24 @@ class BallStripped : Ball
 		        {
 		            // Entering the upper side clears the lock so licorice on the lower side
 		            // doesn't stop it; licorice found on this side ends the sweep.
-		            if (pos - currentPosition == 1)
+		            if (step - currentPosition == 1)
 		            {
 		                licoriceLock = false;
 		            }
 		            
 		            if (licoriceLock) break;
-		            position = pos;
+		            cellIndex = step;
 		        }
 		        
 		        if (horizontal)
 		        {
-		            ball = Cell.GetBall(position, this.position.y);
-		            blocker = Cell.GetBlocker(position, this.position.y);
+		            ball = Cell.GetBall(cellIndex, this.position.y);
+		            blocker = Cell.GetBlocker(cellIndex, this.position.y);
 		        }
 		        else
 		        {
-		            ball = Cell.GetBall(this.position.x, position);
-		            blocker = Cell.GetBlocker(this.position.x, position);
+		            ball = Cell.GetBall(this.position.x, cellIndex);
+		            blocker = Cell.GetBlocker(this.position.x, cellIndex);
 		        }
 		        
 		        if (ball != null)

@@ -321,13 +321,13 @@ public class BallWrapped : Ball
 	{		
         // Counts how many matches cover each cell; a count above 1 marks a crossing, as where a
         // horizontal and a vertical three-match share a corner.
-        int[][] t = new int[GameConfig.FIELD_SIZE][];
+        int[][] matchesPerCell = new int[GameConfig.FIELD_SIZE][];
         for (int i = 0; i < GameConfig.FIELD_SIZE; i++)
         {
-            t[i] = new int[GameConfig.FIELD_SIZE];
+            matchesPerCell[i] = new int[GameConfig.FIELD_SIZE];
             for (int j = 0; j < GameConfig.FIELD_SIZE; j++)
             {
-                t[i][j] = 0;
+                matchesPerCell[i][j] = 0;
             }
         }
         List<Ball> inCombination = new List<Ball>();
@@ -336,9 +336,9 @@ public class BallWrapped : Ball
             for (int j = 0; j < combinations[i].Count; j++)
             {
                 Ball ball = combinations[i][j];
-                t[(int)ball.position.x][(int)ball.position.y]++;
+                matchesPerCell[(int)ball.position.x][(int)ball.position.y]++;
                 // Each shared ball is listed once, however many matches cross it.
-                if (t[(int)ball.position.x][(int)ball.position.y] > 1 && !inCombination.Contains(ball))
+                if (matchesPerCell[(int)ball.position.x][(int)ball.position.y] > 1 && !inCombination.Contains(ball))
                 {
                     inCombination.Add(ball);
                 }

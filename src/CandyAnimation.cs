@@ -53,8 +53,7 @@ public class CandyAnimation : FieldObject
 				// keeping this candy's side and type.
 				for (var i = 0; i < balls.Count && i < 3; i++)
 				{
-					var side = this.side;
-					var candy = CandyAnimation.Create (colorId, Cell.GetCell (balls [i].position), side, type);
+					CandyAnimation.Create (colorId, Cell.GetCell (balls [i].position), side, type);
 				}
 
 				this.DestroyObject ();
@@ -66,11 +65,11 @@ public class CandyAnimation : FieldObject
 		});
 	}
 
-	public static Vector2 GetRandomOutsidePosition (int randomSide)
+	public static Vector2 GetRandomOutsidePosition (int side)
 	{
 		// Column is -1 for side 1 and FIELD_SIZE otherwise, both just off the board; the integer
 		// Range gives a row from 0 to FIELD_SIZE - 1.
-		return new Vector2 (randomSide == 1 ? -1 : GameConfig.FIELD_SIZE, UnityEngine.Random.Range(0, GameConfig.FIELD_SIZE));
+		return new Vector2 (side == 1 ? -1 : GameConfig.FIELD_SIZE, UnityEngine.Random.Range(0, GameConfig.FIELD_SIZE));
 	}
 
 	public override void Update()
@@ -262,10 +261,10 @@ public class CandyAnimation : FieldObject
 				{
 					for (var j = 0; j < balls.Count; j++)
 					{
-						var cellb = Cell.GetCell (balls [j].position);
-						if (!busyCells.Contains (cellb))
+						var ballCell = Cell.GetCell (balls [j].position);
+						if (!busyCells.Contains (ballCell))
 						{
-							target = cellb;
+							target = ballCell;
 							break;
 						}
 					}
@@ -307,12 +306,11 @@ public class CandyAnimation : FieldObject
 		candy.side = side;
 		candy.endGame = true;
 		candy.target = GetRandomOutsidePosition (side);
-		// Scales the off-board grid point into cell units and flips y, so row r lands at
+		// Scales the off-board grid point from cells to pixels and flips y, so row r lands at
 		// CELL_SIZE_Y * (FIELD_SIZE - r).
 		candy.target.x = candy.target.x * GameConfig.CELL_SIZE_X;
 		candy.target.y =  GameConfig.CELL_SIZE_Y *  GameConfig.FIELD_SIZE - candy.target.y * GameConfig.CELL_SIZE_Y;
-		var animator = candy.GetComponent<Animator> ();
-		animator.SetInteger ("colorId", colorId);
+		candy.GetComponent<Animator> ().SetInteger ("colorId", colorId);
 		return candy;
 	}
 }
