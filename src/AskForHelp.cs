@@ -68,42 +68,41 @@ public class AskForHelp : Dialog
 	void Send() {
 		SoundCollection.PlaySound("sound_click_button");
 
-		string str = string.Empty;
+		string friendIds = string.Empty;
 
 		string strIDUser = string.Empty;
 
-		int n = 0;
+		int askedCount = 0;
 		foreach (FriendItem item in friends) {
 			if (item.toggleTickIdle.isOn && item.isActive) {
-				str = str + item.id + ",";
-				long longTemp = 0;
-				bool result = long.TryParse (item.id, out longTemp);
-				if (result) {
+				friendIds = friendIds + item.id + ",";
+				long numericId = 0;
+				if (long.TryParse (item.id, out numericId)) {
 					
-					strIDUser = strIDUser + longTemp + ",";
+					strIDUser = strIDUser + numericId + ",";
 				}
-				n++;
+				askedCount++;
 				
 				item.toggleTickIdle.isOn = false;
 			}
 		}
-		if (str == string.Empty)
+		if (friendIds == string.Empty)
 			return;
-		str = str.Remove(str.Length - 1, 1);
+		friendIds = friendIds.Remove(friendIds.Length - 1, 1);
 		if (strIDUser != string.Empty) {
 			strIDUser = strIDUser.Remove (strIDUser.Length - 1, 1);
-			ServerAPI.SendNotified(ServerData.test, strIDUser, 2, whatAsk, string.Empty, 0, string.Empty);
+			ServerAPI.SendNotified(ServerData.LogAnswer, strIDUser, Messages.ASK, whatAsk, string.Empty, 0, string.Empty);
 		}
 
 
-		FacebookInterface.Instance.SendNotifications(str);
+		FacebookInterface.Instance.SendNotifications(friendIds);
 		idFriendsToSend.Clear();
 		UpdateInteractable();
 		if(whatAsk == Booster.ITEM_GIFT_LIFE)
-			EventAnalysis.flurryController.Events(EventAnalysis._Ask_life, new string[]{"level", (Main.user.levelsHistory.Count + 1).ToString(), "count", n.ToString()});
+			EventAnalysis.flurryController.Events(EventAnalysis._Ask_life, new string[]{"level", (Main.user.levelsHistory.Count + 1).ToString(), "count", askedCount.ToString()});
 
 		if(whatAsk == Booster.ITEM_OPEN_EPISODE)
-			EventAnalysis.flurryController.Events(EventAnalysis._Ask_unlock, new string[]{"level", (Main.user.levelsHistory.Count + 1).ToString(), "count", n.ToString()});
+			EventAnalysis.flurryController.Events(EventAnalysis._Ask_unlock, new string[]{"level", (Main.user.levelsHistory.Count + 1).ToString(), "count", askedCount.ToString()});
 	}
 
 	void ToggleCheckAll() {

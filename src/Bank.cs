@@ -18,7 +18,7 @@ public class Bank : Dialog
 	public GameObject go_Ads;
 	public Text tf_Ads;
 
-	RectTransform temp_bank;
+	RectTransform scrollContainerRect;
 
 	public List<BankItem> bankItems = new List<BankItem>();
 	public int ITEMS_COUNT = 1;
@@ -75,7 +75,7 @@ public class Bank : Dialog
 
 		base.Awake();
 		buttonClose.onClick.AddListener(CloseBank);
-		temp_bank = scrollContainer.GetComponent<RectTransform> ();
+		scrollContainerRect = scrollContainer.GetComponent<RectTransform> ();
 		tf_Ads.text = "Free";
 	}
 
@@ -92,7 +92,7 @@ public class Bank : Dialog
 	void DesableFreeAds()
 	{
 		go_Ads.SetActive (false);
-		temp_bank.anchoredPosition += new Vector2 (0, 30);
+		scrollContainerRect.anchoredPosition += new Vector2 (0, 30);
 	}
 
 	void ClickVideoAds()

@@ -65,8 +65,8 @@ public class BoosterBought : Dialog
 	public void InitInfo(List<Booster> boosters, GoodsGroupEntity group)
 	{
 		tf_hint.text = Localization.t ("shop_group_desc" + group.groupId, group.count, group.count, group.count);
-		foreach (Image i in boosterHolders)
-			i.gameObject.SetActive (false);
+		foreach (Image holder in boosterHolders)
+			holder.gameObject.SetActive (false);
 		for(int i = 0; i < boosters.Count; i++)
 		{
 			boosterHolders [i].gameObject.SetActive (true);
@@ -77,8 +77,8 @@ public class BoosterBought : Dialog
 
 	public void InitInfo(Booster booster)
 	{
-		foreach (Image i in boosterHolders)
-			i.gameObject.SetActive (false);
+		foreach (Image holder in boosterHolders)
+			holder.gameObject.SetActive (false);
 		booster.SetIcon (icons [0]);
 		boosterHolders [0].gameObject.SetActive (true);
 		if (booster.count > 1)

@@ -36,8 +36,8 @@ public class BoosterHelp : Dialog
     public Button buttonAds;
     public Text tf_Ads;
 
-    private RectTransform temp_Btn_buy;
-    private RectTransform temp_Btn_ads;
+    private RectTransform buyButtonRect;
+    private RectTransform adsButtonRect;
 
     /// <summary>
     /// Buy-button anchored positions: to the right of the ad button when it shows, centred when it
@@ -75,8 +75,8 @@ public class BoosterHelp : Dialog
 
         UpdateLocalization();
 
-        temp_Btn_buy = buttonBuyIdle.GetComponent<RectTransform>();
-        temp_Btn_ads = buttonAds.GetComponent<RectTransform>();
+        buyButtonRect = buttonBuyIdle.GetComponent<RectTransform>();
+        adsButtonRect = buttonAds.GetComponent<RectTransform>();
 
         
         tf_Ads.text = "Free";
@@ -143,11 +143,11 @@ public class BoosterHelp : Dialog
     /// </summary>
     private void DesableFreeAds()
     {
-        Vector2 pos_btn_ads = temp_Btn_ads.anchoredPosition;
-        Vector2 pos_btn_buy = temp_Btn_buy.anchoredPosition;
+        Vector2 pos_btn_ads = adsButtonRect.anchoredPosition;
+        Vector2 pos_btn_buy = buyButtonRect.anchoredPosition;
 
         buttonAds.gameObject.SetActive(false);
-        temp_Btn_buy.anchoredPosition = new Vector2((pos_btn_ads.x + pos_btn_buy.x)/2, pos_btn_ads.y);
+        buyButtonRect.anchoredPosition = new Vector2((pos_btn_ads.x + pos_btn_buy.x)/2, pos_btn_ads.y);
     }
 
     void Pay()

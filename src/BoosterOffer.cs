@@ -39,8 +39,8 @@ public class BoosterOffer : Dialog
     public Button buttonAds;
     public Text tf_Ads;
 
-    private RectTransform temp_Btn_buy;
-    private RectTransform temp_Btn_ads;
+    private RectTransform buyButtonRect;
+    private RectTransform adsButtonRect;
 
     public Booster currentBooster;
     /// <summary>
@@ -89,8 +89,8 @@ public class BoosterOffer : Dialog
 
         UpdateLocalization();
 
-        temp_Btn_buy = buttonBuy.GetComponent<RectTransform>();
-        temp_Btn_ads = buttonAds.GetComponent<RectTransform>();
+        buyButtonRect = buttonBuy.GetComponent<RectTransform>();
+        adsButtonRect = buttonAds.GetComponent<RectTransform>();
 
         
         tf_Ads.text = "Free";
@@ -132,11 +132,11 @@ public class BoosterOffer : Dialog
     /// Hides the ad button and moves buy to the midpoint of both buttons at the ad button's height.
     /// </summary>
     private void DesableFreeAds() {
-        Vector2 pos_btn_ads = temp_Btn_ads.anchoredPosition;
-        Vector2 pos_btn_buy = temp_Btn_buy.anchoredPosition;
+        Vector2 pos_btn_ads = adsButtonRect.anchoredPosition;
+        Vector2 pos_btn_buy = buyButtonRect.anchoredPosition;
 
         buttonAds.gameObject.SetActive(false);
-        temp_Btn_buy.anchoredPosition = new Vector2((pos_btn_ads.x + pos_btn_buy.x) / 2, pos_btn_ads.y);
+        buyButtonRect.anchoredPosition = new Vector2((pos_btn_ads.x + pos_btn_buy.x) / 2, pos_btn_ads.y);
     }
 
 

@@ -125,9 +125,9 @@ public class DailyBonus : Dialog
         // Keeps each sector item at zero world rotation and gives its icon the wheel's rotation.
         foreach (var item in this.sectors.transform)
         {
-            Transform x = item as Transform;
-            x.FindChild("icon").GetComponent<Image>().rectTransform.rotation = sectors.rectTransform.rotation;
-            x.GetComponent<RectTransform>().rotation = Quaternion.Euler(0, 0, 0);
+            Transform sectorItem = item as Transform;
+            sectorItem.FindChild("icon").GetComponent<Image>().rectTransform.rotation = sectors.rectTransform.rotation;
+            sectorItem.GetComponent<RectTransform>().rotation = Quaternion.Euler(0, 0, 0);
         }
 
 

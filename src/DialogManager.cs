@@ -42,11 +42,11 @@ public class DialogManager : MonoBehaviour {
     public static GameObject shad;
 	public static void Initialize(){
         shad = GameObject.Find("DialogShadow");
-		RectTransform offsetHorizotal = shad.transform.FindChild("Panel").GetComponent<RectTransform>();
+		RectTransform shadowPanel = shad.transform.FindChild("Panel").GetComponent<RectTransform>();
 		// Centres the panel and sizes it to the screen in pixels, so the shadow covers the whole
 		// display behind the dialogs.
-		offsetHorizotal.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-		offsetHorizotal.sizeDelta = new Vector2(Screen.width, Screen.height);
+		shadowPanel.position = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		shadowPanel.sizeDelta = new Vector2(Screen.width, Screen.height);
         shad.SetActive(false);
     }
 

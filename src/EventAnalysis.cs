@@ -33,9 +33,9 @@ public class EventAnalysis
     public static string _Coins_buy_Success       = "Coins_buy_Success";
     public static string _Content_Lock_Complete   = "Content_Lock_Complete";
     public static string _Content_Lock_Coins      = "Content_Lock_Coins";
-    public static string _Ask_life_reсeived       = "Ask_life_reсeived";
+    public static string _Ask_life_received       = "Ask_life_reсeived";
     public static string _Ask_life_send           = "Ask_life_send";
-    public static string _Ask_unlock_reсeived     = "Ask_unlock_reсeived";
+    public static string _Ask_unlock_received     = "Ask_unlock_reсeived";
     public static string _Ask_unlock_send         = "Ask_unlock_send";
     public static string _Ask_life                = "Ask_life";
     public static string _Ask_unlock              = "Ask_unlock";
@@ -70,9 +70,9 @@ public class EventAnalysis
             return;
         trackOrientation = false;
         string orientation = Screen.width > Screen.height ? "landscape" : "portrait";
-        string dispay =GetDiplaySize() > 6.7f ? "Tablet" : "Mobile";
+        string deviceType =GetDiplaySize() > 6.7f ? "Tablet" : "Mobile";
 
-        flurryController.Events(_Track_Orientation,"orientation", orientation, "typeDevice",dispay, "modelDevice",SystemInfo.deviceModel);
+        flurryController.Events(_Track_Orientation,"orientation", orientation, "typeDevice",deviceType, "modelDevice",SystemInfo.deviceModel);
     }
 
     private static float GetDiplaySize()
@@ -141,9 +141,9 @@ public class EventAnalysis
             ShowInterstitial("bank_close_psaf");
     }
 
-    private static void ShowInterstitial(string name_events)
+    private static void ShowInterstitial(string location)
     {
-        ChartboostManager.CM.ShowAdverstitial(ChartboostSDK.CBLocation.locationFromName(name_events));
+        ChartboostManager.CM.ShowAdverstitial(ChartboostSDK.CBLocation.locationFromName(location));
     }
 
     public static void LoadAd()

@@ -101,8 +101,7 @@ public class Messages : Dialog
 			row.transform.FindChild("tf_text").GetComponent<Text>().text = sender + " " + Localization.t((message.type == ASK ? "message_ask_" : "message_gift_") + what);
 			Button button = row.transform.FindChild("buttonAccept").GetComponent<Button>();
 			button.transform.FindChild("textField").GetComponent<Text>().text = Localization.t(message.type == ASK ? "button_send" : "button_accept");
-			MessageEntity entity = message;
-			button.onClick.AddListener(() => Accept(entity));
+			button.onClick.AddListener(() => Accept(message));
 			rows.Add(row);
 		}
 	}
@@ -114,7 +113,7 @@ public class Messages : Dialog
 		string level = (Main.user.levelsHistory.Count + 1).ToString();
 		if (message.type == ASK)
 		{
-			ServerAPI.SendNotified(ServerData.test, message.sid, GIFT, message.item, string.Empty, 0, string.Empty);
+			ServerAPI.SendNotified(ServerData.LogAnswer, message.sid, GIFT, message.item, string.Empty, 0, string.Empty);
 			EventAnalysis.flurryController.Events(life ? EventAnalysis._Ask_life_send : EventAnalysis._Ask_unlock_send, "level", level);
 		}
 		else
@@ -131,9 +130,9 @@ public class Messages : Dialog
 				if (!sids.Contains(message.sid))
 					sids.Add(message.sid);
 			}
-			EventAnalysis.flurryController.Events(life ? EventAnalysis._Ask_life_reсeived : EventAnalysis._Ask_unlock_reсeived, "level", level);
+			EventAnalysis.flurryController.Events(life ? EventAnalysis._Ask_life_received : EventAnalysis._Ask_unlock_received, "level", level);
 		}
-		ServerAPI.DeleteMessage(ServerData.test, message.id);
+		ServerAPI.DeleteMessage(ServerData.LogAnswer, message.id);
 		ServerData.messages.Remove(message);
 		Main.user.messages = ServerData.messages.Count;
 		ShowMessages();

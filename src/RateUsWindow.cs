@@ -120,10 +120,10 @@ public class RateUsWindow : Dialog {
 
 		float factorX = Screen.width / normalWidth;
 		float factorY = Screen.height / normalHeight;
-		float factor2 = Mathf.Min (factorX * factor, factorY * factor);
+		float scale = Mathf.Min (factorX * factor, factorY * factor);
 
-		RectTransform rect = gameObject.GetComponent<RectTransform> ();
-		rect.localScale = new Vector3 (factor2, factor2, 1);
+		RectTransform dialogRect = gameObject.GetComponent<RectTransform> ();
+		dialogRect.localScale = new Vector3 (scale, scale, 1);
 	}
 
 	internal void InitInfo ()

@@ -1,7 +1,7 @@
 /*
  * Reads the game server's answers: the player's state (StartGame: coins, and the messages with
  * their count for the status bar), a purchase's answer (BuyItemRespond) and answers that are only
- * logged (test).
+ * logged (LogAnswer).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,7 +10,7 @@ public class ServerData
 {
 	public static List<MessageEntity> messages = new List<MessageEntity>();
 
-	public static void test(JSONObject json)
+	public static void LogAnswer(JSONObject json)
 	{
 		Debug.Log("Server: " + json);
 	}

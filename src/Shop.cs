@@ -61,7 +61,6 @@ public class Shop : Dialog {
 
 		fillShopItems ();
 		
-		RectTransform rect = GetComponent<RectTransform> ();
 		DialogManager.ShowDialog (Shop.Instance);
 	}
 
@@ -75,7 +74,6 @@ public class Shop : Dialog {
 	public void fillShopItems ()
 	{
 
-		ShopItem uiObj = null;
 		for (int i = 1; i <= 3; i++) {
 
 			items [i - 1].Initialize (i);

@@ -68,10 +68,10 @@ public class UnlockMoreLevelsAskFriends : Dialog
 		
 		GameEvents.ChangePay += DesableFreeAds;
 		UpdateLocalization();
-		// Captured after the listeners are wired so DesableFreeAds can later move the buy button
+		// Captured after the listeners are wired so DesableFreeAds can later move the ask button
 		// into the ad button's slot.
-		temp_Btn_buy = buttonEnter.GetComponent<RectTransform>();
-		temp_Btn_ads = buttonAds.GetComponent<RectTransform>();
+		askButtonRect = buttonEnter.GetComponent<RectTransform>();
+		adsButtonRect = buttonAds.GetComponent<RectTransform>();
 	}
 
 
@@ -90,8 +90,8 @@ public class UnlockMoreLevelsAskFriends : Dialog
 
 	public Button buttonAds;
 	public Text tf_Ads;
-	private RectTransform temp_Btn_buy;
-	private RectTransform temp_Btn_ads;
+	private RectTransform askButtonRect;
+	private RectTransform adsButtonRect;
 
 	void ClickAds()
 	{
@@ -124,12 +124,12 @@ public class UnlockMoreLevelsAskFriends : Dialog
 	
 
 	/// <summary>
-	/// Raised through GameEvents.ChangePay on the player's first payment. The buy button takes the
+	/// Raised through GameEvents.ChangePay on the player's first payment. The ask button takes the
 	/// ad button's position and the ad button is hidden.
 	/// </summary>
 	void DesableFreeAds()
 	{
-		temp_Btn_buy.anchoredPosition = temp_Btn_ads.anchoredPosition;
+		askButtonRect.anchoredPosition = adsButtonRect.anchoredPosition;
 		buttonAds.gameObject.SetActive(false);
 	}
 	#endregion

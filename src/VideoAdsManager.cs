@@ -7,9 +7,9 @@ public class VideoAdsManager
 {
     public int currentAds = 1; // =>(int) TypeAds.Chartboost
 
-    public void ShowVideo(string name_prop, int count_prop,Action callBack,float process,TypeAds currentType = TypeAds.Test, int countSids = 0)
+    public void ShowVideo(string name_prop, int count_prop,Action callBack,float progress,TypeAds currentType = TypeAds.Test, int countSids = 0)
     {
-        Action target = null;
+        Action rewardCallback = null;
 
 
         if (currentType != TypeAds.Test)
@@ -23,38 +23,38 @@ public class VideoAdsManager
 
         if (PlayerPrefs.GetInt(name_prop, count_prop) - 1 - countSids < 1)
         {
-            target = callBack;
+            rewardCallback = callBack;
         }
   
-        bool answer = false;
+        bool shown = false;
         for (int i = 0; i < 4; i++)
         {
-            if (currentAds == (int)TypeAds.Chartboost && ShowChartboost(target))
+            if (currentAds == (int)TypeAds.Chartboost && ShowChartboost(rewardCallback))
             {
 
-                answer = true;
+                shown = true;
                 NextAds();
                 break;
             }
 
-            if (currentAds == (int)TypeAds.Applovin && ShowApplovin(target))
+            if (currentAds == (int)TypeAds.Applovin && ShowApplovin(rewardCallback))
             {
-                answer = true;
+                shown = true;
                 NextAds();
                 break;
             }
 
-            if (currentAds == (int)TypeAds.UnityAds && ShowUnityAds(target))
+            if (currentAds == (int)TypeAds.UnityAds && ShowUnityAds(rewardCallback))
             {
 
-                answer = true;
+                shown = true;
                 NextAds();
                 break;
             }
 
-            if (currentAds == (int)TypeAds.MediaBriks && ShowMediaBrix(target))
+            if (currentAds == (int)TypeAds.MediaBriks && ShowMediaBrix(rewardCallback))
             {
-                answer = true;
+                shown = true;
                 NextAds();
                 break;
             }
@@ -62,17 +62,17 @@ public class VideoAdsManager
 
         }
 
-        if (answer)
+        if (shown)
         {
             WatchAds(name_prop, count_prop, countSids);
             FreeEditionConfig.COUNT_PRIZE--;
         }
 
-        if (!answer && process < FreeEditionConfig.SHOW_PROGRESS)
+        if (!shown && progress < FreeEditionConfig.SHOW_PROGRESS)
         {
             Alert.Instance.ShowMessage(Localization.t("No_Ads"), string.Empty, null);
         }
-        else if (!answer)
+        else if (!shown)
         {
             WatchAds(name_prop, count_prop, countSids, true);
             callBack();
@@ -88,16 +88,16 @@ public class VideoAdsManager
 
     private bool WatchAds(string name_prop, int count_prop, int countSids, bool reset = false)
     {
-        int count_prob = PlayerPrefs.GetInt(name_prop, count_prop);
-        count_prob--;
-        if (count_prob - countSids < 1)
+        int remaining = PlayerPrefs.GetInt(name_prop, count_prop);
+        remaining--;
+        if (remaining - countSids < 1)
         {
             PlayerPrefs.SetInt(name_prop, count_prop);
             return true;
         }
         else
         { 
-            PlayerPrefs.SetInt(name_prop, count_prob);
+            PlayerPrefs.SetInt(name_prop, remaining);
             if (reset)
                 PlayerPrefs.SetInt(name_prop, count_prop);
             return false;

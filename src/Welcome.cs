@@ -4,7 +4,7 @@
  * loaded content. Awake wires the buttons and event subscriptions. Play, or a successful connect,
  * destroys the dialog and routes the player to a locked-episode screen or to the next level's
  * start. DestroyDialog removes every subscription and, on its first run only, records the game
- * entry. nativeConnect separates a close through Play, which handles the daily offer itself, from
+ * entry. showOfferOnDestroy separates a close through Play, which handles the daily offer itself, from
  * any other close.
  */
 using System;
@@ -39,7 +39,7 @@ public class Welcome : Dialog
     /// <summary>
     /// Cleared by Play so DestroyDialog does not show the daily coin offer a second time.
     /// </summary>
-    private bool nativeConnect = true;
+    private bool showOfferOnDestroy = true;
 
     public static Welcome Instance
 	{
@@ -90,8 +90,8 @@ public class Welcome : Dialog
     /// </summary>
     protected override void setCenterPos()
 	{
-		RectTransform transform = base.gameObject.GetComponent<RectTransform>();
-		transform.anchoredPosition = new Vector3 (0, 0, 0);
+		RectTransform rect = base.gameObject.GetComponent<RectTransform>();
+		rect.anchoredPosition = new Vector3 (0, 0, 0);
 	}
 
 	/// <summary>
@@ -110,8 +110,8 @@ public class Welcome : Dialog
 		{
 			scale = (Screen.width) / vertical.rectTransform.sizeDelta.x;
 		}
-		RectTransform transform = base.gameObject.GetComponent<RectTransform>();
-		transform.localScale = new Vector3 (scale, scale, 1);
+		RectTransform rect = base.gameObject.GetComponent<RectTransform>();
+		rect.localScale = new Vector3 (scale, scale, 1);
 	}
 
 	/// <summary>
@@ -156,7 +156,7 @@ public class Welcome : Dialog
 	{
 		// Set before DestroyDialog runs so that its daily-offer branch is skipped; Play shows that
 		// offer below.
-		nativeConnect = false;
+		showOfferOnDestroy = false;
 		SoundCollection.PlaySound("sound_click_button");
 		DialogManager.HideDialog(this);
 		DestroyDialog();
@@ -271,13 +271,12 @@ public class Welcome : Dialog
 
 	public override void OnScreenSizeChanged()
 	{
-		// Despite its name, the flag is true for portrait or square screens, which show the
-		// vertical panel.
-		bool horizonalCount = Screen.width <= Screen.height;
+		// True for portrait or square screens, which show the vertical panel.
+		bool portrait = Screen.width <= Screen.height;
         if(popupBG != null)
-		    popupBG.gameObject.SetActive(!horizonalCount);
+		    popupBG.gameObject.SetActive(!portrait);
 		if (vertical != null)
-			vertical.gameObject.SetActive(horizonalCount);
+			vertical.gameObject.SetActive(portrait);
 		setScale();
 	}
 
@@ -292,7 +291,7 @@ public class Welcome : Dialog
             adShowed = true;
             EventAnalysis.EnterGame();
 
-            if (nativeConnect)
+            if (showOfferOnDestroy)
             {
                 if (Main.user.LastEnterGame != DateTime.Now.DayOfYear)
                 {
