@@ -199,14 +199,14 @@ public class Runner
 	}
 
 	/// <summary>
-	/// The open dialogs and the status bar: every active Text with its path and every active
+	/// Every active root object of the scene: every active Text with its path and every active
 	/// Button's path.
 	/// </summary>
 	public static string Screen()
 	{
 		StringBuilder sb = new StringBuilder();
 		foreach (GameObject root in GameObject.SceneObjects().Where(go => go.transform.parent == null && go.activeInHierarchy).ToList())
-			Describe(root.transform, Name(root.gameObject), sb);
+			Describe(root.transform, Name(root), sb);
 		return sb.ToString();
 	}
 

@@ -23,7 +23,7 @@ public class AdsTest : GameTest
 	}
 
 	[Fact]
-	public void N5_VideosRotateOverTheNetworksAndEachCompletedOneRewards()
+	public void VideosRotateOverTheNetworksAndEachCompletedOneRewards()
 	{
 		Do("click Welcome/btnPlayVerical");
 		string played = string.Concat(Enumerable.Range(0, 6).Select(k => LivesVideo()));
@@ -36,7 +36,7 @@ public class AdsTest : GameTest
 	}
 
 	[Fact]
-	public void N6_EventsInterstitialsMoreGamesAndAppLovinsReward()
+	public void EventsInterstitialsMoreGamesAndAppLovinsReward()
 	{
 		Main.user.levelsHistory.Add(100);
 		string screen = Do("click Welcome/btnPlayVerical") + Do("wait 0.1");

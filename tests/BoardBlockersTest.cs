@@ -1,5 +1,5 @@
 /*
- * Blockers, glass and ingredients (job B6): ingredients brought down to the removal cells, nets,
+ * Blockers, glass and ingredients: ingredients brought down to the removal cells, nets,
  * glass layers, cream, hard blockers, movers, respawn spreading and holes.
  */
 using System.Linq;
@@ -114,7 +114,7 @@ public class BoardBlockersTest : PlayTest
 		Sweep(2, 7);
 		Assert.Null(At(2, 6));
 		Assert.Equal(Blocker.Type.WHOLE, Cell.GetBlocker(2, 6).type);
-		Assert.All(Enumerable.Range(0, 9).Where(j => j != 6), j => Assert.NotNull(At(2, j)));
+		Assert.All(Enumerable.Range(0, GameConfig.FIELD_SIZE).Where(j => j != 6), j => Assert.NotNull(At(2, j)));
 		Assert.True(Cell.GetCell(2, 5).isCreationCell);
 	}
 }

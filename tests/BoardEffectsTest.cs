@@ -1,5 +1,5 @@
 /*
- * Special effects and pairs (job B5): the colour bomb with a partner, the striped sweep and its
+ * Special effects and pairs: the colour bomb with a partner, the striped sweep and its
  * licorice stop, the wrapped double blast, the pairs' shapes, the fish's candies, the coconut run
  * and the time bomb's countdown.
  */

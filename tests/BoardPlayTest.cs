@@ -1,7 +1,7 @@
 /*
  * The board's own play: a level starting from its shipped data, swaps, lines, falls and refills,
- * special pieces made from lines, the hint and the shuffle, and the modifier-clicks (jobs B1, B2,
- * B3, B4, B7, B8), with the rules they rest on: Generator, MTRandom, Filler and FieldChecker.
+ * special pieces made from lines, the hint and the shuffle, and the modifier-clicks, with the
+ * rules they rest on: Generator, MTRandom, Filler and FieldChecker.
  */
 using System.Collections.Generic;
 using System.Linq;

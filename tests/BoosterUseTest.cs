@@ -1,5 +1,5 @@
 /*
- * Boosters in stock are used (job B10): the kinds on the game panel act on the next pick, the
+ * Boosters in stock are used: the kinds on the game panel act on the next pick, the
  * kinds chosen in LevelStart's booster menu are on the board when the level starts; the stock goes
  * down on the buttons and in the saved profile.
  */

@@ -1,5 +1,5 @@
 /*
- * The end of a level (job B9): a win when the goal is met, a loss when the moves are used up or the
+ * The end of a level: a win when the goal is met, a loss when the moves are used up or the
  * time bomb's window is closed, and what each leads to, back to the map.
  */
 using System.Linq;

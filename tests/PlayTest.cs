@@ -1,7 +1,7 @@
 /*
- * The base of the effect, blocker and end-of-level tests: starts a shipped level through Welcome
- * and LevelStart, converts and swaps pieces with the start program's commands and waits on the
- * board.
+ * The base of the effect, blocker, booster-use and end-of-level tests: starts a shipped level
+ * through Welcome and LevelStart, converts and swaps pieces with the start program's commands and
+ * waits on the board.
  */
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ public abstract class PlayTest : GameTest
 
 	protected static List<Ball> Balls()
 	{
-		return Enumerable.Range(0, 81).Select(k => At(k / 9, k % 9)).Where(b => b != null).ToList();
+		return Enumerable.Range(0, GameConfig.FIELD_SIZE * GameConfig.FIELD_SIZE).Select(k => At(k / GameConfig.FIELD_SIZE, k % GameConfig.FIELD_SIZE)).Where(b => b != null).ToList();
 	}
 
 	protected static bool Gone(Ball ball)
@@ -77,8 +77,8 @@ public abstract class PlayTest : GameTest
 	{
 		int[] di = { -1, 1, 0, 0 }, dj = { 0, 0, -1, 1 };
 		string[] names = { "left", "right", "bottom", "top" };
-		for (int j = 8; j >= 0; j--)
-			for (int i = 0; i < 9; i++)
+		for (int j = GameConfig.FIELD_SIZE - 1; j >= 0; j--)
+			for (int i = 0; i < GameConfig.FIELD_SIZE; i++)
 				for (int d = 0; d < 4; d++)
 				{
 					Ball a = At(i, j), b = At(i + di[d], j + dj[d]);

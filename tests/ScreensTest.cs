@@ -55,7 +55,7 @@ public class ScreensTest : GameTest
 			Assert.Contains("Messages/itemsContainer/message2/tf_text = \"Boris sent you a life\"", screen);
 			Do("click Messages/itemsContainer/message1/buttonAccept");
 			Do("click Messages/itemsContainer/message1/buttonAccept");
-			Assert.Equal(1, GameServerStandIn.Player("100002")["messages"].Count(m => (int)m["type"] == 1 && (int)m["item"] == 9));
+			Assert.Equal(1, GameServerStandIn.Player("100002")["messages"].Count(m => (int)m["type"] == Messages.GIFT && (int)m["item"] == Booster.ITEM_GIFT_LIFE));
 			Assert.Single(GameServerStandIn.Player("100001")["messages"]);
 			Assert.Contains("message1/tf_text = \"Chen asks you to unlock an episode\"", Do("screen"));
 

@@ -31,7 +31,7 @@ public class SocialTest : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void N1_ConnectLoadsFriendsAndLogoutForgetsThem()
+	public void ConnectLoadsFriendsAndLogoutForgetsThem()
 	{
 		string screen = Connect();
 		Assert.True(FB.IsLoggedIn);
@@ -51,7 +51,7 @@ public class SocialTest : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void N2_AskForHelpSendsToTheCheckedFriendsFound()
+	public void AskForHelpSendsToTheCheckedFriendsFound()
 	{
 		Connect();
 		Do("click StatusBar/livesBlock");
@@ -80,7 +80,7 @@ public class SocialTest : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void N3_AskFriendsNotConnectConnectsThenAsksOrEndsTheLevel()
+	public void AskFriendsNotConnectConnectsThenAsksOrEndsTheLevel()
 	{
 		Do("click Welcome/btnPlayVerical");
 		Do("click StatusBar/livesBlock");
@@ -98,7 +98,7 @@ public class SocialTest : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void N4_ServerSyncsCoinsSavesBalancesAndSellsTheEpisode()
+	public void ServerSyncsCoinsSavesBalancesAndSellsTheEpisode()
 	{
 		Main.user.levelsHistory.AddRange(new long[] { 1, 1, 1, 1, 1 });
 		Assert.Contains("[UnlockMoreLevelsAskFriends/buttonBuyIdle]", Connect());
