@@ -169,14 +169,14 @@ public class AppUser {
         _lives = livesFromStorage;
         // The 2-second slack lets a period that is within 2 seconds of completion count as done;
         // the clock keeps what is left over with the same slack, so that period is not counted again.
-        int res = ((Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME);
-        if (res != 0)
+        int restoredLives = ((Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME);
+        if (restoredLives != 0)
         {           
             lastLifeAddedTime = Main.GetUnixTime() - (Main.GetUnixTime() + 2 - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME;                       
         }
         // Because lastLifeAddedTime now keeps only the remainder, the setter's own catch-up adds
         // nothing more.
-        lives += res;
+        lives += restoredLives;
     }
     #endregion
     #region GAME
@@ -217,11 +217,11 @@ public class AppUser {
     {
         // The same 2-second slack absorbs a timer that fires slightly early, so the due life is
         // not missed.
-        int res = ((Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME);
+        int restoredLives = ((Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME);
         Debug.Log("delta="+((Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME).ToString());
         // Restarting the clock at now makes the setter schedule a full period for the next life.
         lastLifeAddedTime = Main.GetUnixTime();
-        lives += res;
+        lives += restoredLives;
         LocalStorage.Save();
     }
     #endregion
