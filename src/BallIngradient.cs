@@ -1,8 +1,8 @@
 /*
  * A collectible ingredient ignores blows and leaves the board only when it rests on a remove cell.
- * It registers with the current TaskCollectItems on Awake, and BeforeOnMoveEndHandler re-checks its cell before
- * each move ends. On a remove cell it becomes removable, unregisters, plays a sound and is removed
- * for 10000 points. The current task must be a TaskCollectItems, or the casts yield null.
+ * It registers with the current TaskCollectItems on Awake, and BeforeOnMoveEndHandler re-checks
+ * its cell before each move ends. On a remove cell it becomes removable, unregisters, plays a sound
+ * and is removed for 10000 points. The current task must be a TaskCollectItems, or the casts yield null.
  */
 using System;
 using System.Collections.Generic;

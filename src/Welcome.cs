@@ -4,8 +4,8 @@
  * loaded content. Awake wires the buttons and event subscriptions. Play, or a successful connect,
  * destroys the dialog and routes the player to a locked-episode screen or to the next level's
  * start. DestroyDialog removes every subscription and, on its first run only, records the game
- * entry. showOfferOnDestroy separates a close through Play, which handles the daily offer itself, from
- * any other close.
+ * entry. showOfferOnDestroy separates a close through Play, which handles the daily offer itself,
+ * from any other close.
  */
 using System;
 using UnityEngine;
