@@ -309,9 +309,6 @@ public class BallCoconut : Ball
 	public void moveCoconut(int counter, Vector2 offset, bool through = false, Ball.Type ballType = Ball.Type.STRIPPED, bool withStripped = false)
     {
         Globals.state = GameState.BUSY;
-        // Converted pieces are kept in this local, not in the _activator field, so the stored
-        // activator is not replaced during the run.
-        Ball convertedBall = _activator;
         counter--;
         bool countUsedUp = false;
         Vector2 ballPosition = new Vector2(position.x - offset.x * currentOffset, position.y - offset.y * currentOffset);
@@ -371,8 +368,7 @@ public class BallCoconut : Ball
                     {
                         if (counter >= 0 && !countUsedUp)
                         {
-                            convertedBall = ballTo;
-                            convertedBall = convertedBall.ChangeType(ballType, offset.x == 0);
+                            Ball convertedBall = ballTo.ChangeType(ballType, offset.x == 0);
                             activatedBalls.Add(convertedBall);
                             convertedBall.activate();
                         }

@@ -54,9 +54,8 @@ public class Blocker : FieldObject
 		this.DestroyObject();
 	}
 
-	protected virtual  void OnBallBlow(Ball sender)
+	protected virtual  void OnBallBlow(Ball ball)
 	{
-		Ball ball = sender;
 		if(ball.position.x == this.position.x && ball.position.y == this.position.y)
 		{
 			this.Blow();

@@ -41,9 +41,8 @@ internal class BlockerCream : Blocker
 		this.DestroyObject();
 	}
 
-	protected override void OnBallBlow(Ball sender)
+	protected override void OnBallBlow(Ball ball)
 	{
-		Ball ball = sender;
 		// Same rule as the hard blocker: only a line ball one step away counts.
 		if( Mathf.Abs(Mathf.Abs(ball.position.x) - Mathf.Abs(this.position.x)) + Mathf.Abs(Mathf.Abs(ball.position.y) - Mathf.Abs(this.position.y)) == 1 && ball.inLine == true )
 		{

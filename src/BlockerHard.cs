@@ -67,9 +67,8 @@ public class BlockerHard : Blocker
 		
 	}
 	
-	protected override void OnBallBlow(Ball sender)
+	protected override void OnBallBlow(Ball ball)
 	{
-		Ball ball = sender;
 		// Reacts only to a line ball exactly one step away horizontally or vertically (Manhattan
 		// distance 1), not to a ball in its own cell.
 		if(Mathf.Abs(Mathf.Abs(ball.position.x) - Mathf.Abs(this.position.x)) + Mathf.Abs(Mathf.Abs(ball.position.y) - Mathf.Abs(this.position.y)) == 1 && ball.inLine == true)

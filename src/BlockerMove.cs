@@ -63,9 +63,8 @@ public class BlockerMove : Ball
 		GameEvents.OnBallBlowed -= OnBallBlow;
 	}
 
-	protected void OnBallBlow(Ball sender)
+	protected void OnBallBlow(Ball ball)
 	{
-		Ball ball = sender;
 		if(Mathf.Abs(Mathf.Abs(ball.position.x) - Mathf.Abs(this.position.x)) + Mathf.Abs(Mathf.Abs(ball.position.y) - Mathf.Abs(this.position.y)) == 1 && ball.inLine == true)
 		{
 			this.Blow();

@@ -23,9 +23,8 @@ internal class BlockerNet : Blocker
 
 	}
 	
-	protected override void OnBallBlow(Ball sender)
+	protected override void OnBallBlow(Ball ball)
 	{
-		Ball ball = sender;
 		if(ball.position.x == this.position.x && ball.position.y == this.position.y)
 		{
 			this.Blow();

@@ -163,9 +163,8 @@ internal class BlockerRespawn : Blocker
 		this.animator.SetTrigger("Spawning");
 	}
 
-	protected override void OnBallBlow(Ball sender)
+	protected override void OnBallBlow(Ball ball)
 	{
-		Ball ball = sender;
 		if(Mathf.Abs(Mathf.Abs(ball.position.x) - Mathf.Abs(this.position.x)) + Mathf.Abs(Mathf.Abs(ball.position.y) - Mathf.Abs(this.position.y)) == 1 && ball.inLine == true)
 		{
 			this.Blow();
